@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace Quadezo.WindowsPhone.Framework
+{
+    public static class  FileStreamExtensions
+    {
+        public static IEnumerator<byte[]> ChunkFile(this FileStream file, int buffer_size)
+        {
+            byte[] buffer = new byte[buffer_size];
+            int read = 0;
+
+            do
+            {
+                read = file.Read(buffer, 0, buffer.Length);
+
+                yield return buffer;
+
+            } while (read != 0);
+
+            file.Close(); 
+        }
+
+        public static IEnumerable<byte[]> ChunkFileAsEnumerable(this FileStream file, int buffer_size)
+        {
+            byte[] buffer = new byte[buffer_size];
+            int read = 0;
+
+            do
+            {
+                read = file.Read(buffer, 0, buffer.Length);
+
+                yield return buffer;
+
+            } while (read != 0);
+
+            file.Close(); 
+        }
+
+        public static IEnumerable<byte[]> ChunkFileAsEnumerable(this FileStream file, int buffer_size, Action CompletedAction)
+        {
+            byte[] buffer = new byte[buffer_size];
+            int read = 0;
+
+            do
+            {
+                read = file.Read(buffer, 0, buffer.Length);
+
+                yield return buffer;
+
+            } while (read != 0);
+
+            file.Close();
+
+            if (CompletedAction != null) { CompletedAction(); }
+        }
+
+
+
+    }
+}
