@@ -163,4 +163,5 @@ namespace Quadezo.WindowsPhone.Framework
             return new Rect(p_left, p_top, element.Width, element.Height);
         }
     }
+    public enum TouchType { TouchIn, TouchOut, TouchUp }
 }

@@ -238,4 +238,5 @@ namespace Quadezo.WindowsPhone.Framework
         IEnumerator<byte[]> _chunks;
         int _total_played;
     }
+    public enum PlayStateEnum { Stopped, Playing, Paused }
 }
