@@ -262,7 +262,8 @@ namespace Quadezo.Silverlight.Framework
                             {
                                 row.Index = row_offset;
                                 row.Length = row_length;
-                                yield return row;
+                                if (row.ColumnNames.Any(c => condition(c, row[c])))
+                                    yield return row;
                             }
                             break;
 
