@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -18,7 +19,8 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 read = file.Read(buffer, 0, buffer.Length);
 
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
 
             } while (read != 0);
 
@@ -34,7 +36,8 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 read = file.Read(buffer, 0, buffer.Length);
 
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
 
             } while (read != 0);
 
@@ -50,7 +53,8 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 read = file.Read(buffer, 0, buffer.Length);
 
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
 
             } while (read != 0);
 

@@ -1,13 +1,12 @@
 /*
  * Reads a stream either whole or in fixed-size chunks. ReadAllBytes sizes one array from Length,
  * so the stream must report its length. The chunk methods are iterators: nothing is read until
- * enumeration starts, each step reads into one shared buffer and yields that same array, and the
- * stream is closed only after the loop finishes. The yielded array always has buffer_size
- * elements, so callers must copy each chunk before asking for the next and must track how many
- * bytes in it are new. For a 10-byte stream and a size of 4, the reads return 4, 4, 2 and 0 and
- * the same array is yielded four times.
+ * enumeration starts, each step reads into one shared buffer and yields a new array holding just
+ * the bytes read, and the stream is closed only after the loop finishes. For a 10-byte stream and
+ * a size of 4, the reads return 4, 4, 2 and 0 and chunks of 4, 4 and 2 bytes are yielded.
  */
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.IO.IsolatedStorage;
 
@@ -62,13 +61,12 @@ namespace Quadezo.WindowsPhone.Framework
             do
             {
                 // When the stream cannot be read, read keeps its previous value; on the first pass
-                // that is 0, so one all-zero buffer is yielded and the loop ends.
+                // that is 0, so nothing is yielded and the loop ends.
                 if (file.CanRead)
                     read = file.Read(buffer, 0, buffer.Length);
 
-                // The last item yielded follows a read that returned 0, so it holds the bytes of
-                // the read before it unchanged.
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
 
             } while (read != 0);
 
@@ -92,9 +90,8 @@ namespace Quadezo.WindowsPhone.Framework
             do
             {
                 read = file.Read(buffer, 0, buffer.Length);
-                // After a short read only the first read bytes are new; the rest of the array
-                // still holds the previous chunk.
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
             } while (read != 0);
 
             file.Close();
@@ -115,7 +112,8 @@ namespace Quadezo.WindowsPhone.Framework
             do
             {
                 read = file.Read(buffer, 0, buffer.Length);
-                yield return buffer;
+                if (read != 0)
+                    yield return buffer.Take(read).ToArray();
             } while (read != 0);
 
             // An enumeration that stops early never reaches this line, so the stream stays open

@@ -323,7 +323,7 @@ namespace VoiceRecorder
                             CreateDate = DateTime.Parse(sf["CreateDate"] as string),
                             Description = sf["Description"] as string,
                             Duration = TimeSpan.Parse(sf["Duration"] as string),
-                            FileLength = (int)sf["FileLength"],
+                            FileLength = int.Parse(sf["FileLength"] as string),
                             ID = new Guid(sf["ID"] as string),
                             Location = sf["Location"] as string
                         };

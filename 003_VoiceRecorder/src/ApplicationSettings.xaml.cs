@@ -4,6 +4,7 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
+using Quadezo.WindowsPhone.Framework;
 
 namespace VoiceRecorder
 {

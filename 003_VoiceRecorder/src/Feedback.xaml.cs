@@ -4,6 +4,7 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
+using Quadezo.WindowsPhone.Framework;
 
 namespace VoiceRecorder
 {

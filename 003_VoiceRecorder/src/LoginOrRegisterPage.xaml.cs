@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
+using Quadezo.WindowsPhone.Framework;
 
 namespace VoiceRecorder
 {

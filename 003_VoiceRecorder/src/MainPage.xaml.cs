@@ -110,6 +110,7 @@ namespace VoiceRecorder
                 control_adviewer.NoAd();
             });
             control_adviewer.GetAd();
+            _ad_timer.Start();
 
             App.RootFrame.Obscured += new EventHandler<ObscuredEventArgs>(delegate(object a, ObscuredEventArgs b)
             {
@@ -270,7 +271,7 @@ namespace VoiceRecorder
                 });
             btn_more.Click += new Action(delegate
                 {
-                    this.NavigationService.Navigate("/morerecordingoptions.xaml");
+                    this.NavigationService.Navigate("/recordingoptions.xaml");
                 });
 
             control_adviewer.Click += new Action(delegate

@@ -226,7 +226,7 @@ namespace VoiceRecorder
                 ri.Description = DateTime.Now.ToShortDateString();
                 ri.Location = waveoutfile;
                 ri.Duration = tempspan;
-                ri.FileLength = sound_buffer.Length;
+                ri.FileLength = sound_buffer.Length + existing_buffer.Length;
                 ri.CreateDate = DateTime.Now;
                 // The entry is added only after both files are written, so it is listed only once
                 // its files exist.
@@ -314,7 +314,7 @@ namespace VoiceRecorder
                 ri.Description = DateTime.Now.ToShortDateString();
                 ri.Location = waveoutfile;
                 ri.Duration = tempspan;
-                ri.FileLength = sound_buffer.Length;
+                ri.FileLength = sound_buffer.Length + existing_buffer.Length;
                 ri.CreateDate = DateTime.Now;
                 App.Profile.Recordings.Add(ri);
                 App.Profile.Save();

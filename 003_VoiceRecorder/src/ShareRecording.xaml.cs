@@ -10,7 +10,7 @@ using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Info;
 using Quadezo.WindowsPhone.Framework;
-using Quadezo.Silverlight.DBLite;
+using Quadezo.Silverlight.Framework;
 using System.IO.IsolatedStorage;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;

@@ -12,35 +12,48 @@ namespace Microsoft.Phone.Controls
     {
         public IApplicationBar ApplicationBar { get; set; }
         protected virtual void OnBackKeyPress(CancelEventArgs e) { }
+        internal void RaiseBackKeyPress(CancelEventArgs e) { OnBackKeyPress(e); }
     }
 
     public class PhoneApplicationFrame : Frame
     {
         public PhoneApplicationFrame() { }
         public event EventHandler<ObscuredEventArgs> Obscured;
+        internal void RaiseObscured(bool isLocked) { var h = Obscured; if (h != null) h(this, new ObscuredEventArgs(isLocked)); }
     }
 
     public sealed class ObscuredEventArgs : EventArgs
     {
-        public bool IsLocked { get { throw null; } }
+        internal ObscuredEventArgs(bool isLocked) { IsLocked = isLocked; }
+        public bool IsLocked { get; private set; }
     }
 }
 
 namespace Microsoft.Phone.Shell
 {
     using System;
-    using System.Collections;
 
+    /// <summary>Declared in App.xaml's ApplicationLifetimeObjects; the host raises its lifetime events.</summary>
     public sealed class PhoneApplicationService
     {
-        public static PhoneApplicationService Current { get { throw null; } }
+        public PhoneApplicationService() { Current = this; }
+        public static PhoneApplicationService Current { get; internal set; }
         public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
+        public event EventHandler<LaunchingEventArgs> Launching;
+        public event EventHandler<ActivatedEventArgs> Activated;
+        public event EventHandler<DeactivatedEventArgs> Deactivated;
+        public event EventHandler<ClosingEventArgs> Closing;
+
+        internal void RaiseLaunching() { var h = Launching; if (h != null) h(this, new LaunchingEventArgs()); }
+        internal void RaiseActivated() { var h = Activated; if (h != null) h(this, new ActivatedEventArgs()); }
+        internal void RaiseDeactivated() { var h = Deactivated; if (h != null) h(this, new DeactivatedEventArgs()); }
+        internal void RaiseClosing() { var h = Closing; if (h != null) h(this, new ClosingEventArgs()); }
     }
 
     public enum IdleDetectionMode
     {
-        Enabled = 0,   // not referenced by the code (kept for faithful behaviour)
+        Enabled = 0,
         Disabled = 1,
     }
 
@@ -53,26 +66,29 @@ namespace Microsoft.Phone.Shell
 namespace Microsoft.Phone.Tasks
 {
     using System;
+    using System.Windows;
+    using System.Windows.Threading;
 
+    // The tasks print what the phone would show.
     public sealed class EmailComposeTask
     {
         public string To { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
-        public void Show() { }
+        public void Show() { HostIO.Print("[EmailComposeTask] To=" + To + " Subject=" + Subject + " Body=" + Body); }
     }
 
     public sealed class WebBrowserTask
     {
         public string URL { get; set; }
-        public void Show() { }
+        public void Show() { HostIO.Print("[WebBrowserTask] URL=" + URL); }
     }
 
     public sealed class MarketplaceDetailTask
     {
         public MarketplaceContentType ContentType { get; set; }
         public string ContentIdentifier { get; set; }
-        public void Show() { }
+        public void Show() { HostIO.Print("[MarketplaceDetailTask] ContentType=" + ContentType + " ContentIdentifier=" + ContentIdentifier); }
     }
 
     public enum MarketplaceContentType
@@ -83,16 +99,25 @@ namespace Microsoft.Phone.Tasks
 
     public sealed class MarketplaceReviewTask
     {
-        public void Show() { }
+        public void Show() { HostIO.Print("[MarketplaceReviewTask]"); }
     }
 
     public abstract class ChooserBase<TTaskEventArgs> where TTaskEventArgs : TaskEventArgs
     {
         public event EventHandler<TTaskEventArgs> Completed;
         public virtual void Show() { }
+        internal void RaiseCompleted(TTaskEventArgs e) { var h = Completed; if (h != null) h(this, e); }
     }
 
-    public sealed class EmailAddressChooserTask : ChooserBase<EmailResult> { }
+    /// <summary>The phone has no contacts here: the chooser completes, cancelled, on a later turn.</summary>
+    public sealed class EmailAddressChooserTask : ChooserBase<EmailResult>
+    {
+        public override void Show()
+        {
+            HostIO.Print("[EmailAddressChooserTask]");
+            UiDispatcher.Post(() => RaiseCompleted(new EmailResult { TaskResult = TaskResult.Cancel }));
+        }
+    }
 
     public class TaskEventArgs : EventArgs
     {
@@ -105,15 +130,24 @@ namespace Microsoft.Phone.Tasks
     {
         None = 0,   // not referenced by the code (kept for faithful behaviour)
         OK = 1,   // not referenced by the code (kept for faithful behaviour)
-        Cancel = 2,   // not referenced by the code (kept for faithful behaviour)
+        Cancel = 2,
     }
 }
 
 namespace Microsoft.Phone.Info
 {
+    using System;
+    using System.Security.Cryptography;
+    using System.Text;
+
     public static class DeviceExtendedProperties
     {
-        public static object GetValue(string propertyName) { throw null; }
+        /// <summary>"DeviceUniqueId": 20 bytes, the SHA-1 of the machine's name.</summary>
+        public static object GetValue(string propertyName)
+        {
+            if (propertyName == "DeviceUniqueId") return SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName));
+            return null;
+        }
     }
 }
 
@@ -121,7 +155,8 @@ namespace Microsoft.Phone.Marketplace
 {
     public sealed class LicenseInformation
     {
-        public bool IsTrial() { throw null; }
+        // The store answers "trial" (unpaid); only tests set it to paid, by reflection.
+        private static bool _is_trial = true;
+        public bool IsTrial() { return _is_trial; }
     }
 }
-
