@@ -31,6 +31,7 @@ namespace Quadezo.Silverlight.Framework
         {
             var path = Path.Combine(RootFolder, table_name + ".xml");
             IsoFileSystem.DeleteFile(path);
+            Tables.Remove(table_name.ToLower());
         }
 
         public static void Initialize()
@@ -306,6 +307,7 @@ namespace Quadezo.Silverlight.Framework
                            var fs = IsoFileSystem.OpenFile(indexName, FileMode.Open);
                            StreamReader reader = new StreamReader(fs);
                            string fileContent = reader.ReadToEnd();
+                           reader.Close();
                            return fileContent;
                         }
                         return Columns[lower_name];
@@ -379,7 +381,7 @@ namespace Quadezo.Silverlight.Framework
                 StringBuilder xml = new StringBuilder("<row>");
                 foreach (var col_name in ColumnNames)
                 {
-                    xml.AppendFormat("<{0}>{1}</{0}>", col_name, this[col_name]);
+                    xml.AppendFormat("<{0}>{1}</{0}>", col_name, Columns[col_name]);
                 }
                 xml.Append("</row>");
                 return xml.ToString();

@@ -15,6 +15,7 @@ namespace Quadezo.WindowsPhone.Framework
     /// An abstract class containing non-static methods (Save(), Load()) for your preferences class
     /// which will store information in isolated storage.
     /// </summary>
+    [System.Runtime.Serialization.DataContract]
     public abstract class BasePreferences
     {
         /// <summary>
@@ -34,6 +35,7 @@ namespace Quadezo.WindowsPhone.Framework
     /// serialized your preferences class to and from your xml file in Isolated Storage.
     /// </summary>
     /// <typeparam name="T">The type of the class (this class DERIVES from BasePreference. So this acts as a self sclaing class)</typeparam>
+    [System.Runtime.Serialization.DataContract]
     public class BasePreferences<T> : BasePreferences where T : BasePreferences, new()
     {
         /// <summary>

@@ -91,7 +91,7 @@ namespace Quadezo.WindowsPhone.Framework
                 if (touches.Count > 0)
                 {
                     // recently touched
-                    if (touch_location != null)
+                    if (touching == true)
                     {
                         // obtain current touch
                         TouchLocation loc = touches.Where(

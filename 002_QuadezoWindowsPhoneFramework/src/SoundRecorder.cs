@@ -39,7 +39,7 @@ namespace Quadezo.WindowsPhone.Framework
             BufferDuration = buffer_duration;
 
             // _buffer -      
-            _buffer = new byte[Microphone.Default.GetSampleSizeInBytes(Microphone.Default.BufferDuration)];
+            _buffer = new byte[Microphone.Default.GetSampleSizeInBytes(TimeSpan.FromMilliseconds(BufferDuration))];
 
             // sample size
             SampleSize = _buffer.Length;
@@ -73,7 +73,7 @@ namespace Quadezo.WindowsPhone.Framework
         /// </summary>
         void Default_BufferReady(object sender, EventArgs e)
         {
-            if (Microphone.Default.State == MicrophoneState.Started)
+            if (IsRecording && Microphone.Default.State == MicrophoneState.Started)
             {
                 lock (this)
                 {

@@ -150,7 +150,7 @@ namespace Quadezo.WindowsPhone.Framework
             control_waitcursor.Start();
         }
 
-        bool _noad = false;
+        bool _noad = true;
 
     }
 }
