@@ -161,7 +161,7 @@ namespace Tests
                 foreach (var text in new[] { "[EmailComposeTask]", "/u@x/" + rec.ID, "Text=\"100%\"" }) Assert.Contains(text, sent);
                 var upload = Path.Combine(folder, "uploads", "u@x", rec.ID + ".wav");
                 Assert.Equal(AppHarness.Read(rec.Location), File.ReadAllBytes(upload));
-                app.Run("tap li_send", "tap btn_cancel", "wait 1500");
+                Assert.DoesNotContain("Application Error", app.Run("tap li_send", "tap btn_cancel", "wait 1500"));
                 Assert.Empty(File.ReadAllBytes(upload));
             });
         }
@@ -169,11 +169,11 @@ namespace Tests
         [Fact]
         public void SettingsShowTheProfileAndAreSavedOnBack()
         {
-            new AppHarness().Run("tap settings", "tap chk_clearaftersync", "tap chk_promptdelete", "type txt_serveraddress 10.0.0.1:8731", "back", "quit");
+            new AppHarness().Run("tap settings", "tap chk_clearaftersync", "tap chk_promptdelete", "type txt_serveraddress 127.0.0.1:9999", "back", "quit");
             var shown = new AppHarness(fresh: false).Run("tap settings", "show");
             Assert.Contains("after sync\" IsChecked=True", shown);
             Assert.Contains("before delete\" IsChecked=False", shown);
-            Assert.Contains("txt_serveraddress TextBox Visible Text=\"10.0.0.1:8731\"", shown);
+            Assert.Contains("txt_serveraddress TextBox Visible Text=\"127.0.0.1:9999\"", shown);
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace VoiceRecorder
                     dt.Interval = TimeSpan.FromSeconds(1);
                     dt.Tick += delegate(object a1, EventArgs b1)
                     {
-                        if (!sending)
+                        if (!sending && !Cancelled)
                         {
                             sending = true;
                             if (chunks.MoveNext())
