@@ -124,12 +124,12 @@ namespace Tests
             var app = new AppHarness();
             for (int i = 0; i < 5; i++) app.Run("tap btn_record", "wait 400", "tap btn_stoprecord", "wait 100");
             Assert.Contains("5 Recordings", app.Run("show"));
-            string asked = app.Run("ok", "tap btn_record");
+            string asked = app.Run("select panorama 1", "type txt_filter zzz", "select panorama 0", "ok", "tap btn_record");
             Assert.Contains("You can only make 5 recordings in Trial Mode", asked);
             Assert.Contains("[MarketplaceDetailTask]", asked);
             string declined = app.Run("cancel", "tap btn_record", "wait 400", "show");
             Assert.DoesNotContain("[MarketplaceDetailTask]", declined);
-            Assert.Contains("5 Recordings", declined);
+            Assert.Equal(5, App.Profile.Recordings.Count);
             Assert.Equal(MicrophoneState.Stopped, Microphone.Default.State);
             Assert.False(AppHarness.Store.FileExists("temp.buffer"));
 

@@ -34,7 +34,7 @@ namespace Tests
                 row["Duration"] = "00:00:03"; row["FileLength"] = v[2]; row["ID"] = new Guid(v[1] + new string('0', 31)).ToString();
                 row["Location"] = row["ID"] + ".wav";
                 table.Insert(row);
-                using (var f = AppHarness.Store.CreateFile(row["ID"] + ".wav")) f.Write(new byte[44], 0, 44);
+                using (var f = AppHarness.Store.CreateFile(row["ID"] + ".wav")) { f.Write(new byte[44], 0, 44); f.Write(AppHarness.Pcm(2), 0, 19200); }
             }
             ((Stream)Field(table, "_fs")).Close();   // the app opens the table itself, without sharing
         }
@@ -49,6 +49,14 @@ namespace Tests
             Assert.Contains("txt_heading TextBlock Visible Text=\"old two\"", shown);
             Assert.Contains(App.Profile.Recordings, r => r.Alias == "old one" && r.FileLength == 96044);
             Assert.Equal("", App.DAL.Tables["SoundFiles"].FileContents);
+            string speaker = Path.GetTempFileName();   // a converted recording has no .raw: its WAV's samples play
+            Environment.SetEnvironmentVariable("PHONE_SPEAKER", speaker);
+            try
+            {
+                Assert.DoesNotContain("Application Error", app.Run("select list_recordings 0", "tap btn_playbackcontrols", "tap btn_play", "wait 1500"));
+                Assert.Equal(AppHarness.Pcm(2), File.ReadAllBytes(speaker));
+            }
+            finally { Environment.SetEnvironmentVariable("PHONE_SPEAKER", null); File.Delete(speaker); }
         }
 
         [Fact]
@@ -130,7 +138,7 @@ namespace Tests
         {
             var app = new AppHarness();
             var about = app.Run("tap about", "show", "back");
-            Assert.Contains("ApplicationTitle TextBlock Visible Text=\"Pocket Recorder™ | About\"", about);
+            Assert.Contains("ApplicationTitle TextBlock Visible Text=\"" + App.Info.AppTitle + " | About\"", about);
             Assert.Contains("txt_edition TextBlock Visible Text=\"Pro Trial Edition\"", about);
             Assert.Contains("Text=\"3.0\"", about);
             Assert.Contains("txt_versionname TextBlock Visible Text=\"free\"", about);
@@ -191,7 +199,7 @@ namespace Tests
         public void GroupedRecordingsOpensByUri()
         {
             var app = new AppHarness();
-            Assert.Contains("pivot_root Pivot Visible Title=\"Pocket Recorder™ | Group Recordings\"", app.Run("navigate /groupedrecordings.xaml", "show"));
+            Assert.Contains("pivot_root Pivot Visible Title=\"" + App.Info.AppTitle + " | Group Recordings\"", app.Run("navigate /groupedrecordings.xaml", "show"));
         }
     }
 }

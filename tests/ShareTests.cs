@@ -163,6 +163,8 @@ namespace Tests
                 Assert.Equal(AppHarness.Read(rec.Location), File.ReadAllBytes(upload));
                 Assert.DoesNotContain("Application Error", app.Run("tap li_send", "tap btn_cancel", "wait 1500"));
                 Assert.Empty(File.ReadAllBytes(upload));
+                Assert.DoesNotContain("Application Error", app.Run("tap li_send", "wait 3500"));   // the cancelled upload's timer stays stopped
+                Assert.Equal(AppHarness.Read(rec.Location), File.ReadAllBytes(upload));
             });
         }
 

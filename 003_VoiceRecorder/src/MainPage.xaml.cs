@@ -468,7 +468,7 @@ namespace VoiceRecorder
                  }
 
                  int count = new_list.Count();
-                 _recordings = count;
+                 _recordings = App.Profile.Recordings.Count;
                  if (count == 0)
                  {
                      this.grid_hiddenitems.Visibility = Visibility.Visible;

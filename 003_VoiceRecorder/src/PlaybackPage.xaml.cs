@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
@@ -11,14 +13,28 @@ namespace VoiceRecorder
         SoundPlayer _player;
 
         /// <summary>
-        /// Plays the current recording's raw copy, ID.raw, through the framework's SoundPlayer.
+        /// Plays the current recording's raw copy, ID.raw, through the framework's SoundPlayer. A
+        /// recording converted from the old library has only its WAV, so its samples are copied out
+        /// to ID.raw first.
         /// </summary>
         public PlaybackPage()
         {
             InitializeComponent();
             this.ApplicationTitle.Text = App.Info.AppTitle + " | Playback";
 
-            _player = new SoundPlayer(App.Profile.CurrentSoundID + ".raw", TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION));
+            string raw = App.Profile.CurrentSoundID + ".raw";
+            if (!App.FileSystem.FileExists(raw))
+            {
+                RecordingInfo current = App.Profile.Recordings.Where(row => row.ID == App.Profile.CurrentSoundID).FirstOrDefault();
+                using (var wav = App.FileSystem.OpenFile(current.Location, FileMode.Open))
+                using (var pcm = App.FileSystem.OpenFile(raw, FileMode.Create))
+                {
+                    wav.Seek(44, SeekOrigin.Begin);
+                    foreach (var chunk in wav.ChunkFileAsEnumerable(4096))
+                        pcm.Write(chunk, 0, chunk.Length);
+                }
+            }
+            _player = new SoundPlayer(raw, TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION));
             _player.Elapsed += (length, played) =>
             {
                 this.progress_playback.Maximum = length;

@@ -37,6 +37,7 @@ namespace VoiceRecorder
         {
             IsBusy = false;
             if (file != null) file.Close();
+            if (email_timer != null) email_timer.Stop();
             Cancelled = true;
         }
         public void SyncWithEmail(RecordingInfo current_row, Action<long, int> ChunkCompleted, Action<bool> CompletedHandler)
@@ -79,7 +80,7 @@ namespace VoiceRecorder
 
                     // The timer polls each second, and the sending flag allows only one chunk in
                     // flight, so chunks arrive in order.
-                    var dt = new DispatcherTimer();
+                    var dt = email_timer = new DispatcherTimer();
                     dt.Interval = TimeSpan.FromSeconds(1);
                     dt.Tick += delegate(object a1, EventArgs b1)
                     {
@@ -141,6 +142,7 @@ namespace VoiceRecorder
             EmailRecording.Singleton.control_waitcursor.Label = "initializing...";
         }
         IsolatedStorageFileStream file;
+        DispatcherTimer email_timer;
 
         public bool IsBusy { get; private set; }
         public bool ShouldSync { get; set; }
