@@ -40,7 +40,8 @@ namespace Tests
         {
             var db = NewDatabase();
             var table = db.Tables["people"];
-            table.Insert(new List<Database.Row> { Person("ann", "31"), Person("bob", "42"), Person("cat", "7") });
+            table.Insert(new List<Database.Row> { Person("zoë & <co>", "31"), Person("bob", "42"), Person("cat", "7") });
+            Assert.Equal("zoë & <co>", table.Rows.First()["name"]);
             var bob = table.FindRows((c, v) => (string)v == "bob").Single();
             bob["Age"] = "43";
             table.Update(bob);

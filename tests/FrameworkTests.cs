@@ -42,6 +42,7 @@ namespace Tests
             p.Name = "changed";
             p.Save();
             Assert.Equal("changed", TestPrefs.Load().Name);
+            Assert.Equal("x", System.Text.Encoding.UTF8.GetString(new TestPrefs { Name = "x" }.ToBytes()).Deserialize<TestPrefs>().Name);
             TestPrefs.ClearProfile();
             Assert.Equal("default", TestPrefs.Load().Name);
         }
@@ -96,6 +97,10 @@ namespace Tests
             }
             Assert.Equal(pcm.Take(19200), got[0].ToArray());
             Assert.Equal(pcm.Skip(19200).Take(9600), got[1].ToArray());
+            new SoundRecorder(300);   // a second one built before the first stops shares its timer
+            var second = new SoundRecorder(300);
+            second.Start();
+            second.Stop();
         }
 
         [Fact]
@@ -199,6 +204,18 @@ namespace Tests
             }
             var tt = new[] { TouchType.TouchIn, TouchType.TouchUp, TouchType.TouchIn, TouchType.TouchOut, TouchType.TouchIn, TouchType.TouchUp };
             Assert.Equal(tt, events);
+            // An unloaded element (its page left) is no longer watched, until it is loaded again.
+            var rect = new Rectangle { Width = 100, Height = 50 };
+            var watched = new List<TouchType>();
+            rect.MonitorTouch(watched.Add);
+            rect.RaiseUnloaded();
+            TouchPanel.State = new TouchCollection(new TouchLocation(6, 50, 40));
+            UiDispatcher.RunFor(40);
+            Assert.Empty(watched);
+            rect.RaiseLoaded();
+            UiDispatcher.RunFor(40);
+            Assert.Equal(new[] { TouchType.TouchIn }, watched);
+            TouchPanel.State = new TouchCollection();
         }
 
         [Fact]
@@ -217,11 +234,17 @@ namespace Tests
             int clicks = 0;
             next.Click += () => clicks++;
             Named<Button>(next, "btn_innerbutton").RaiseClick();
+            next.SetValue(NextPrevButton.TextProperty, "Go");   // as markup and bindings set it
+            Assert.Equal("Go", Named<TextBlock>(next, "txt_text").Text);
+            next.Text = "Next";
             var dimple = Named<FrameworkElement>(next, "ellipse_direction");
             Assert.Equal(new object[] { 1, "Next", HorizontalAlignment.Left, Visibility.Collapsed },
                 new object[] { clicks, Named<TextBlock>(next, "txt_text").Text, dimple.HorizontalAlignment, dimple.Visibility });
             var image = new DropShadowImage { ShowDropShaddow = false };
             Assert.True(Named<AutoWaitCursor>(image, "control_waitcursor").IsRunning);
+            image.InternalImage.Source = new System.Windows.Media.Imaging.WriteableBitmap(new Rectangle(), null);
+            UiDispatcher.RunFor(10);   // a source that is no BitmapImage opens: the cursor stops
+            Assert.False(Named<AutoWaitCursor>(image, "control_waitcursor").IsRunning);
             image.LoadDefaultImage();
             Assert.False(Named<AutoWaitCursor>(image, "control_waitcursor").IsRunning);
             image.MakeInactive();
@@ -272,6 +295,11 @@ namespace Tests
             Press(viewer);
             Assert.Equal(1, clicks);
             Assert.Equal(Visibility.Visible, Named<FrameworkElement>(viewer, "txt_nofeature").Visibility);
+            // An ad without a loaded_animation is shown and clicked just the same.
+            viewer.Xaml = "<UserControl xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"/>";
+            Press(viewer);
+            Assert.Equal(2, clicks);
+            Assert.Equal(Visibility.Collapsed, Named<FrameworkElement>(viewer, "txt_nofeature").Visibility);
         }
     }
 }

@@ -128,6 +128,8 @@ namespace Tests
                 Assert.Equal(joined, File.ReadAllBytes(speaker));
                 app.Run("drag rect_righttrimhandle 380 300", "tap li_trimmemo", "wait 300");
                 Assert.Equal(Cut(joined, 0, 11), Newest());   // 14 blocks less a quarter, rounded down
+                app.Run("tap li_trimmemo", "select picker_recordings 3", "tap li_trimmemo", "wait 300");
+                Assert.Equal(B, Newest());   // the picked memo's audio, untouched handles
             }
             finally { Environment.SetEnvironmentVariable("PHONE_SPEAKER", null); File.Delete(speaker); }
         }

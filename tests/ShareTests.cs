@@ -193,6 +193,10 @@ namespace Tests
             // The servers stopped:
             Assert.Contains("Could not connect", app.Run("navigate /loginorregisterpage.xaml", "type txt_email u@x", "type txt_password pw", "tap btn_signin"));
             Assert.Contains("Could not Sync with server [127.0.0.1:8731]", app.Run("navigate /sharerecording.xaml", "type txt_address 127.0.0.1:8731", "tap btn_syncserver"));
+            App.Profile.SyncServerAddress = "127.0.0.1:8731";
+            App.Profile.DeleteOnSync = true;
+            Assert.Contains("Could not Sync", app.Run("navigate /sharerecording.xaml?mode=all", "tap btn_syncserver", "wait 300"));
+            Assert.Single(App.Profile.Recordings);   // not deleted: it never reached the server
             Assert.Contains("Add server anyways", app.Run("navigate /manageconnection.xaml", "type txt_address 127.0.0.1:8731", "tap btn_add"));
             App.Profile.User = new UserInfo { Email = "u@x", Password = "pw" };
             Assert.Contains("Could not send recording", app.Run("navigate /emailrecording.xaml", "tap li_send"));

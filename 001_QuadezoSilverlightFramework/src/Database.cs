@@ -30,6 +30,7 @@ namespace Quadezo.Silverlight.Framework
         public void DeleteTable(string table_name)
         {
             var path = Path.Combine(RootFolder, table_name + ".xml");
+            if (Tables.ContainsKey(table_name.ToLower())) Tables[table_name]._fs.Close();
             IsoFileSystem.DeleteFile(path);
             Tables.Remove(table_name.ToLower());
         }
@@ -78,7 +79,7 @@ namespace Quadezo.Silverlight.Framework
         {
             public string TableName { get; private set; }
 
-            private IsolatedStorageFileStream _fs;
+            internal IsolatedStorageFileStream _fs;
             private string _file_name;
 
             public Table(string table_name, string root_folder = "./")
@@ -194,8 +195,8 @@ namespace Quadezo.Silverlight.Framework
                             case XmlNodeType.Text:
                                 if (row == null) yield break;
                                 row[column_name] = reader.Value;
-                                offset += reader.Value.Length;
-                                row_length += reader.Value.Length;
+                                offset += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                                row_length += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
                                 break;
 
                             case XmlNodeType.EndElement:
@@ -252,8 +253,8 @@ namespace Quadezo.Silverlight.Framework
 
                         case XmlNodeType.Text:
                             row[column_name] = reader.Value;
-                            offset += reader.Value.Length;
-                            row_length += reader.Value.Length;
+                            offset += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                            row_length += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
                             break;
 
                         case XmlNodeType.EndElement:
@@ -381,10 +382,16 @@ namespace Quadezo.Silverlight.Framework
                 StringBuilder xml = new StringBuilder("<row>");
                 foreach (var col_name in ColumnNames)
                 {
-                    xml.AppendFormat("<{0}>{1}</{0}>", col_name, Columns[col_name]);
+                    xml.AppendFormat("<{0}>{1}</{0}>", col_name, Escape(Columns[col_name].ToString()));
                 }
                 xml.Append("</row>");
                 return xml.ToString();
+            }
+
+            // The characters that XML text cannot hold as they are.
+            internal static string Escape(string value)
+            {
+                return value.Replace("&", "&amp;").Replace("<", "&lt;");
             }
         }
     }

@@ -68,7 +68,8 @@ namespace Quadezo.WindowsPhone.Framework
         /// <returns></returns>
         public static T ClearProfile()
         {
-            FileSystem.DeleteFile("profile.xml");
+            if (FileSystem.FileExists("profile.xml"))
+                FileSystem.DeleteFile("profile.xml");
             // Unlike Load, OnLoad is not called here, so the saved profile holds only what the
             // constructor sets.
             var profile = new T();

@@ -33,9 +33,8 @@ namespace Quadezo.WindowsPhone.Framework
                     BitmapImage aa = img_image.Source as BitmapImage;
 
                     // The wait cursor keeps running when the opened image is this placeholder
-                    // resource, so it stays up until the real image arrives. A source that is not
-                    // a BitmapImage makes aa null and this throws.
-                    if (aa.UriSource.ToString() !=  "/Quadezo.WindowsPhone.Framework;component/Media/large_mobile_icon.png")
+                    // resource, so it stays up until the real image arrives.
+                    if (aa == null || aa.UriSource == null || aa.UriSource.ToString() !=  "/Quadezo.WindowsPhone.Framework;component/Media/large_mobile_icon.png")
                     {
                         control_waitcursor.Stop(false);
                     }

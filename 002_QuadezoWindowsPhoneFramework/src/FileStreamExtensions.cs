@@ -15,16 +15,21 @@ namespace Quadezo.WindowsPhone.Framework
             byte[] buffer = new byte[buffer_size];
             int read = 0;
 
-            do
+            try
             {
-                read = file.Read(buffer, 0, buffer.Length);
+                do
+                {
+                    read = file.Read(buffer, 0, buffer.Length);
 
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
 
-            } while (read != 0);
-
-            file.Close(); 
+                } while (read != 0);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         public static IEnumerable<byte[]> ChunkFileAsEnumerable(this FileStream file, int buffer_size)
@@ -32,16 +37,21 @@ namespace Quadezo.WindowsPhone.Framework
             byte[] buffer = new byte[buffer_size];
             int read = 0;
 
-            do
+            try
             {
-                read = file.Read(buffer, 0, buffer.Length);
+                do
+                {
+                    read = file.Read(buffer, 0, buffer.Length);
 
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
 
-            } while (read != 0);
-
-            file.Close(); 
+                } while (read != 0);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         public static IEnumerable<byte[]> ChunkFileAsEnumerable(this FileStream file, int buffer_size, Action CompletedAction)
@@ -49,16 +59,21 @@ namespace Quadezo.WindowsPhone.Framework
             byte[] buffer = new byte[buffer_size];
             int read = 0;
 
-            do
+            try
             {
-                read = file.Read(buffer, 0, buffer.Length);
+                do
+                {
+                    read = file.Read(buffer, 0, buffer.Length);
 
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
 
-            } while (read != 0);
-
-            file.Close();
+                } while (read != 0);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             if (CompletedAction != null) { CompletedAction(); }
         }

@@ -150,6 +150,9 @@ namespace Quadezo.WindowsPhone.Framework
             });
 
             CompositionTarget.Rendering += handler;
+            // Unloading the element unhooks the handler, and loading it again hooks it once more.
+            fe.Unloaded += (a, b) => CompositionTarget.Rendering -= handler;
+            fe.Loaded += (a, b) => { CompositionTarget.Rendering -= handler; CompositionTarget.Rendering += handler; };
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Quadezo.WindowsPhone.Framework
                 "Text",
                 typeof(string),
                 typeof(NextPrevButton),
-                null);
+                new PropertyMetadata((d, e) => ((NextPrevButton)d).txt_text.Text = (string)e.NewValue));
         /// <summary>
         /// Raised with no arguments from the inner button's click; the null check lets clicks
         /// happen with no subscribers.

@@ -31,9 +31,8 @@ namespace Quadezo.WindowsPhone.Framework
             // before anything is written.
             DataContractSerializer writer = new DataContractSerializer(obj.GetType());
             writer.WriteObject(buffer, obj);
-            // GetBuffer returns the stream's whole internal array, which can be longer than the
-            // bytes written; its extra tail is zero bytes.
-            return  buffer.GetBuffer();
+            // ToArray holds just the bytes written, not the stream's whole internal array.
+            return  buffer.ToArray();
         }
 
         /// <summary>

@@ -9,8 +9,7 @@ namespace Quadezo.WindowsPhone.Framework
     {
       try
       {
-        // Line text is inserted without XML escaping, so a '<' or '&' in line1 or line2 yields
-        // malformed XML.
+        // Line text is XML-escaped before it is inserted.
         String toastMessage =
         "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" +
             "            <wp:Notification xmlns:wp=\"WPNotification\">\r\n" +
@@ -19,7 +18,7 @@ namespace Quadezo.WindowsPhone.Framework
             "                    <wp:Text2>{1}</wp:Text2>\r\n" +
             "                </wp:Toast>\r\n" +
             "            </wp:Notification>";
-        var str = string.Format(toastMessage, line1, line2);
+        var str = string.Format(toastMessage, HttpUtility.HtmlEncode(line1), HttpUtility.HtmlEncode(line2));
 
         WebClient sendNotificationRequest = new WebClient();
         sendNotificationRequest.Headers = new WebHeaderCollection();
@@ -87,9 +86,9 @@ namespace Quadezo.WindowsPhone.Framework
             "                </wp:Tile>\r\n" +
             "            </wp:Notification>";
         WebClient sendNotificationRequest = new WebClient();
-        // Placeholders fill in order: {0} image_url, {1} count, {2} title. An empty image_url
-        // gives an empty BackgroundImage element.
-        var tileNotificationMessage = string.Format(toastMessage, image_url, count, title);
+        // Placeholders fill in order: {0} image_url, {1} count, {2} title, XML-escaped. An empty
+        // image_url gives an empty BackgroundImage element.
+        var tileNotificationMessage = string.Format(toastMessage, HttpUtility.HtmlEncode(image_url), count, HttpUtility.HtmlEncode(title));
         sendNotificationRequest.Headers = new WebHeaderCollection();
         sendNotificationRequest.Headers["X-MessageID"] = Guid.NewGuid().ToString();
         sendNotificationRequest.Headers["X-WindowsPhone-Target"] = "token";
@@ -149,21 +148,30 @@ namespace Quadezo.WindowsPhone.Framework
         // the body and raises WriteStreamClosed.
         sendNotificationRequest.OpenWriteCompleted += (a, b) =>
         {
-          // If opening the stream failed, reading b.Result throws here inside the callback rather
-          // than reaching the outer catch.
+          // If opening the stream failed, the failure is reported instead of reading b.Result.
+          if (b.Error != null)
+          {
+            if (CompletedAction != null)
+            {
+              CompletedAction("", "", "");
+            }
+            return;
+          }
           b.Result.Write(data, 0, data.Length);
           b.Result.Flush();
           b.Result.Close();
         };
         sendNotificationRequest.WriteStreamClosed += (a, b) =>
         {
-          // On success the status headers are read but CompletedAction is not called, so callers
-          // only ever hear about failures.
           if (b.Error == null)
           {
             var notificationStatus = sendNotificationRequest.ResponseHeaders["X-NotificationStatus"];
             var subscriptionStatus = sendNotificationRequest.ResponseHeaders["X-SubscriptionStatus"];
             var connectStatus = sendNotificationRequest.ResponseHeaders["X-DeviceConnectionStatus"];
+            if (CompletedAction != null)
+            {
+              CompletedAction(notificationStatus, subscriptionStatus, connectStatus);
+            }
           }
           else
           {

@@ -64,8 +64,8 @@ namespace Quadezo.WindowsPhone.Framework
     #endregion
 
     /// <summary>
-    /// Builds a row per item from ItemTemplate, appending to the existing rows; a second
-    /// DataContext change adds rows without removing the old ones. A null ItemTemplate throws.
+    /// Builds a row per item from ItemTemplate in place of the earlier rows; it runs on each
+    /// DataContext or ItemsSource change. A null ItemTemplate throws.
     /// </summary>
     void DataContextChanged()
     {
@@ -76,6 +76,7 @@ namespace Quadezo.WindowsPhone.Framework
       }
       if (this.ItemsSource != null)
       {
+        stack_listarea.Children.Clear();
         foreach (var dataitem in this.ItemsSource)
         {
           // Captured per iteration so each row's tap handler selects its own item.
@@ -107,7 +108,11 @@ namespace Quadezo.WindowsPhone.Framework
       }
     }
     public static readonly DependencyProperty ItemsSourceProperty =
-    DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(SmoothScrollingList), null);
+    DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(SmoothScrollingList), new System.Windows.PropertyMetadata(new System.Windows.PropertyChangedCallback((sender, e) =>
+      {
+        var ctrl = sender as SmoothScrollingList;
+        ctrl.DataContextChanged();
+      })));
 
     public static readonly DependencyProperty MyDataContextProperty = 
       DependencyProperty.Register("MyDataContext", typeof(object), typeof(SmoothScrollingList), new System.Windows.PropertyMetadata(new System.Windows.PropertyChangedCallback((sender, e)=>

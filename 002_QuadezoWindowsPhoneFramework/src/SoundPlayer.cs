@@ -62,13 +62,14 @@ namespace Quadezo.WindowsPhone.Framework
         {
             Pause();
 
-            // Skipping drops the next chunk unplayed but still counts its bytes. PlayIndex is not
-            // advanced, so a later SkipBackwards lands one chunk earlier than the audio heard.
+            // Skipping drops the next chunk unplayed but still counts its bytes and its place in
+            // PlayIndex.
             if (_chunks.MoveNext())
             {
                 var current = _chunks.Current;
 
                 _total_played += current.Length;
+                PlayIndex += 1;
 
                 Play();
             }
@@ -206,6 +207,8 @@ namespace Quadezo.WindowsPhone.Framework
             _paused = false;
 
             // SoundEffectInstance 
+            if (_sound_effect_instance != null)
+                _sound_effect_instance.Stop();
             _sound_effect_instance = null;
 
             PlayIndex = 0;

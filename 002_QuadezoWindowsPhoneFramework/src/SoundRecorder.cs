@@ -29,7 +29,7 @@ namespace Quadezo.WindowsPhone.Framework
         public int SampleSize { get; private set; }
 
         byte[] _buffer;
-        DispatcherTimer _framework_update_timer;
+        static DispatcherTimer _framework_update_timer;
 
         // FrameworkDispatcher.Update       
         public SoundRecorder(int buffer_duration)
@@ -49,8 +49,8 @@ namespace Quadezo.WindowsPhone.Framework
             // BufferDuration
             Microphone.Default.BufferDuration = TimeSpan.FromMilliseconds(BufferDuration);
 
-            // The flag is static, but the timer field is per instance: a second recorder built
-            // while the flag is set gets no timer, and its Start throws.
+            // The flag and the timer are static: a second recorder built while the flag is set
+            // shares the running timer.
             if (!_isupdating)
             {
                 _isupdating = true;
@@ -92,6 +92,10 @@ namespace Quadezo.WindowsPhone.Framework
             // Update  
             FrameworkDispatcher.Update();
 
+            // Stop unhooks the microphone, so it is hooked again here, once.
+            Microphone.Default.BufferReady -= Default_BufferReady;
+            Microphone.Default.BufferReady += Default_BufferReady;
+
             // FrameworkDispatcher
             _framework_update_timer.Start();
 
@@ -106,6 +110,7 @@ namespace Quadezo.WindowsPhone.Framework
             //  Microphone
             Microphone.Default.Stop();
             IsRecording = false;
+            Microphone.Default.BufferReady -= Default_BufferReady;
 
             // FrameworkDispatcher
             _framework_update_timer.Stop();

@@ -2,8 +2,9 @@
  * Reads a stream either whole or in fixed-size chunks. ReadAllBytes sizes one array from Length,
  * so the stream must report its length. The chunk methods are iterators: nothing is read until
  * enumeration starts, each step reads into one shared buffer and yields a new array holding just
- * the bytes read, and the stream is closed only after the loop finishes. For a 10-byte stream and
- * a size of 4, the reads return 4, 4, 2 and 0 and chunks of 4, 4 and 2 bytes are yielded.
+ * the bytes read, and the stream is closed when the loop finishes or the enumeration is disposed.
+ * For a 10-byte stream and a size of 4, the reads return 4, 4, 2 and 0 and chunks of 4, 4 and 2
+ * bytes are yielded.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +38,10 @@ namespace Quadezo.WindowsPhone.Framework
         {
             var stream = file;
             byte[] buffer = new byte[stream.Length];
-            stream.Read(buffer, 0, buffer.Length);
+            int read = 0, count;
+            // A read may return fewer bytes than asked, so reading goes on until the buffer is full.
+            while (read < buffer.Length && (count = stream.Read(buffer, read, buffer.Length - read)) != 0)
+                read += count;
             // The stream passed in is closed, so the caller cannot use it after this returns.
             stream.Close();
             return buffer;
@@ -58,21 +62,25 @@ namespace Quadezo.WindowsPhone.Framework
             // foreach.
             byte[] buffer = new byte[buffer_size];
             int read = 0;
-            do
+            try
             {
-                // When the stream cannot be read, read keeps its previous value; on the first pass
-                // that is 0, so nothing is yielded and the loop ends.
-                if (file.CanRead)
-                    read = file.Read(buffer, 0, buffer.Length);
+                do
+                {
+                    // When the stream cannot be read, read keeps its previous value; on the first pass
+                    // that is 0, so nothing is yielded and the loop ends.
+                    if (file.CanRead)
+                        read = file.Read(buffer, 0, buffer.Length);
 
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
 
-            } while (read != 0);
-
-            // The code after the loop is not in a finally block, so the stream is closed only when
-            // enumeration runs to the end.
-            file.Close();
+                } while (read != 0);
+            }
+            finally
+            {
+                // The stream is closed also when an enumeration that is disposed stops early.
+                file.Close();
+            }
         }
 
         /// <summary>
@@ -87,14 +95,19 @@ namespace Quadezo.WindowsPhone.Framework
             byte[] buffer = new byte[buffer_size];
             int read = 0;
             
-            do
+            try
             {
-                read = file.Read(buffer, 0, buffer.Length);
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
-            } while (read != 0);
-
-            file.Close();
+                do
+                {
+                    read = file.Read(buffer, 0, buffer.Length);
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
+                } while (read != 0);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         /// <summary>
@@ -109,16 +122,21 @@ namespace Quadezo.WindowsPhone.Framework
             byte[] buffer = new byte[buffer_size];
             int read = 0;
 
-            do
+            try
             {
-                read = file.Read(buffer, 0, buffer.Length);
-                if (read != 0)
-                    yield return buffer.Take(read).ToArray();
-            } while (read != 0);
-
-            // An enumeration that stops early never reaches this line, so the stream stays open
-            // and the callback below does not run.
-            file.Close();
+                do
+                {
+                    read = file.Read(buffer, 0, buffer.Length);
+                    if (read != 0)
+                        yield return buffer.Take(read).ToArray();
+                } while (read != 0);
+            }
+            finally
+            {
+                // An enumeration that stops early closes the stream too, but the callback below
+                // does not run.
+                file.Close();
+            }
 
             // The callback runs after the stream is closed, only once the whole stream has been
             // read.

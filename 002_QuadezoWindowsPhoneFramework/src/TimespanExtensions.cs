@@ -19,7 +19,7 @@ namespace Quadezo.WindowsPhone.Framework
                     time.Milliseconds >= 10 ? time.Milliseconds.ToString() : "0" + time.Milliseconds);
             else
                 return string.Format("{0}:{1}:{2}",
-                    time.Hours > 12 ? (time.Hours - 12).ToString() : time.Hours >= 10 ? time.Hours.ToString() : "0" + time.Hours,
+                    time.Hours % 12 == 0 ? "12" : time.Hours % 12 >= 10 ? (time.Hours % 12).ToString() : "0" + time.Hours % 12,
                     time.Minutes >= 10 ? time.Minutes.ToString() : "0" + time.Minutes,
                     time.Seconds >= 10 ? time.Seconds.ToString() : "0" + time.Seconds,
                     time.Milliseconds >= 10 ? time.Milliseconds.ToString() : "0" + time.Milliseconds);

@@ -30,13 +30,11 @@ namespace Quadezo.WindowsPhone.Framework
       this.Loaded += new RoutedEventHandler(WatermarkTextbox_Loaded);
     }
 
-    /// <summary>
-    /// Unlike CloseOverlay, this leaves OverlayShowing true after the overlay is hidden.
-    /// </summary>
     void btn_ok_Click(object sender, RoutedEventArgs e)
     {
       SetWatermark();
       grid_editarea.Visibility = Visibility.Collapsed;
+      OverlayShowing = false;
     }
 
     public void CloseOverlay()

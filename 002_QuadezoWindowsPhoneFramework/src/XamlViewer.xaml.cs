@@ -102,7 +102,8 @@ namespace Quadezo.WindowsPhone.Framework
                             // ...     loaded_animation
                             Storyboard loaded_animation = _element.Resources["loaded_animation"] as Storyboard;
 
-                            loaded_animation.Begin();
+                            if (loaded_animation != null)
+                                loaded_animation.Begin();
 
                             _noad = false;
                         }

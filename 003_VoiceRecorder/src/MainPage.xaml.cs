@@ -116,7 +116,7 @@ namespace VoiceRecorder
             {
                 // When the screen locks during a recording, the session is paused. Its samples
                 // stay in the temp buffer and it can be resumed.
-                if (b.IsLocked && !_ispaused)
+                if (b.IsLocked && !_ispaused && Microphone.Default.State == MicrophoneState.Started)
                 {
                     this.btn_pause_Click(null, null);
                 }
@@ -871,7 +871,8 @@ namespace VoiceRecorder
             IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication();
             // Any leftover temp buffer is discarded, so a new recording never inherits paused
             // data.
-            iso.DeleteFile(TEMP_BUFFER_NAME);
+            if (iso.FileExists(TEMP_BUFFER_NAME))
+                iso.DeleteFile(TEMP_BUFFER_NAME);
 
             this._raw_file_buffer = iso.CreateFile(TEMP_BUFFER_NAME);
             
@@ -1105,10 +1106,14 @@ namespace VoiceRecorder
                     control_waitcursor.Stop(false);
                     // raw_file is only assigned inside CreateWaveFile through the ref parameter,
                     // so it is null here if the worker failed before opening it.
-                    raw_file.Close();
+                    if (raw_file != null)
+                        raw_file.Close();
+                    this._raw_file_buffer.Close();
                     // The temp buffer is removed only after the WAV and raw copies exist. Its
-                    // presence at load time is what marks a recording as paused.
-                    iso.DeleteFile(MainPage.TEMP_BUFFER_NAME);
+                    // presence at load time is what marks a recording as paused, so a failed
+                    // save keeps it.
+                    if (b.Error == null)
+                        iso.DeleteFile(MainPage.TEMP_BUFFER_NAME);
                     this.panorama.IsEnabled = true;
                     this.ApplicationBar.IsVisible = true;
                 });

@@ -60,23 +60,23 @@ namespace VoiceRecorder
 
         void btn_add_Click()
         {
-            string syncendpoint = String.Format("http://{0}/sync", txt_address.Text);
+            string address = txt_address.Text;
+            string syncendpoint = String.Format("http://{0}/sync", address);
 
-            // The callback reads txt_address.Text when it runs, not at click time, so edits made
-            // during the test change what is saved.
+            // The address is taken at click time, so the tested address is the one saved.
             App.Share.TestServer(syncendpoint, (sync_server_valid) =>
                 {
                     if (!sync_server_valid)
                     {
                         // A failed test still allows adding the server once the user confirms with
                         // OK; Cancel leaves the list and text box unchanged.
-                        if (MessageBox.Show(String.Format("The specified sync server [{0}] is not valid or cannot be communicated with.", txt_address.Text), "Add server anyways", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                        if (MessageBox.Show(String.Format("The specified sync server [{0}] is not valid or cannot be communicated with.", address), "Add server anyways", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                         {
                             App.Profile.Servers.Add(new SyncServerInfo()
                             {
                                 ID = Guid.NewGuid(),
                                 IsDefault = false,
-                                ServerAddress = txt_address.Text,
+                                ServerAddress = address,
                                 CreateDate = DateTime.Now
                             });
                             App.Profile.Save();
@@ -90,7 +90,7 @@ namespace VoiceRecorder
                         {
                             ID = Guid.NewGuid(),
                             IsDefault = false,
-                            ServerAddress = txt_address.Text,
+                            ServerAddress = address,
                             CreateDate = DateTime.Now
                         });
                         App.Profile.Save();

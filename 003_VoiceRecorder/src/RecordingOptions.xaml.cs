@@ -114,8 +114,8 @@ namespace VoiceRecorder
 
         void list_comonaliases_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // A tap can arrive when no item is selected.
-            if (this.list_comonaliases.SelectedItem == null)
+            // A tap can arrive when no item is selected, or when no recording was found.
+            if (this.list_comonaliases.SelectedItem == null || _current_row == null)
                 return;
 
             ListBoxItem _selected = this.list_comonaliases.SelectedItem as ListBoxItem;
@@ -140,6 +140,8 @@ namespace VoiceRecorder
       
         void li_trimmemo_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (_current_row == null)
+                return;
             // The duration is turned into its string form and parsed back, so its ToString must
             // give text that TimeSpan.Parse accepts.
             TimeSpan _m = TimeSpan.Parse(_current_row.Duration.ToString());

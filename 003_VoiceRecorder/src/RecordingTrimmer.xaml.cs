@@ -234,9 +234,15 @@ namespace VoiceRecorder
                 App.Profile.Save();
             });
             // Runs back on the UI thread even when DoWork returned early for a null buffer, so the
-            // prompt and the navigation back happen either way.
+            // prompt and the navigation back happen either way; a worker error is shown instead.
             bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler((a, b) =>
                 {
+                    if (b.Error != null)
+                    {
+                        HideWaitCursor();
+                        MessageBox.Show(b.Error.Message);
+                        return;
+                    }
                     if (App.Profile.PromptPrepend)
                     {
                         MessageBox.Show("Done, a new memo has been added to your recording list.  You can disable this prompt from the settings menu.");
@@ -321,6 +327,12 @@ namespace VoiceRecorder
             });
             bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler((a, b) =>
                 {
+                    if (b.Error != null)
+                    {
+                        HideWaitCursor();
+                        MessageBox.Show(b.Error.Message);
+                        return;
+                    }
                     // PromptAppend, not PromptPrepend, decides whether the confirmation is shown.
                     if (App.Profile.PromptAppend)
                     {
@@ -478,6 +490,12 @@ namespace VoiceRecorder
             });
             bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler((a, b) =>
                 {
+                    if (b.Error != null)
+                    {
+                        HideWaitCursor();
+                        MessageBox.Show(b.Error.Message);
+                        return;
+                    }
                     if (App.Profile.PromptTrim)
                     {
                         MessageBox.Show("Done, a new memo has been added to your recording list.  You can disable this prompt from the settings menu.");
@@ -570,10 +588,11 @@ namespace VoiceRecorder
                     return;
                 }
 
-                // Only the row changes here; the new memo's audio is read the next time
-                // CalculateSoundBuffer runs, on a handle release or a preview.
+                // The new memo's audio is read at once, so a save without a drag or a preview
+                // writes it.
                 App.Profile.CurrentSoundID = selected_item.ID ;
                 _current_row = some_item;
+                CalculateSoundBuffer();
             }
         }
         #endregion

@@ -109,6 +109,7 @@ namespace VoiceRecorder
                                         {
                                             IsBusy = false;
                                             dt.Stop();
+                                            file.Close();
                                             CompletedHandler(false);
                                         }
                                     }
@@ -123,7 +124,7 @@ namespace VoiceRecorder
                                 var client = new VRServiceSoapClient();
                                 client.ConvertFileToWMACompleted += (c, d) =>
                                 {
-                                    CompletedHandler(true);
+                                    CompletedHandler(d.Error == null);
                                 };
                                 client.ConvertFileToWMAAsync(current_row.ID.ToString(), App.Profile.User.Email);
                                 EmailRecording.Singleton.control_waitcursor.Label = "processing...";
@@ -238,7 +239,8 @@ namespace VoiceRecorder
 
         /// <summary>
         /// Sends each target file in 1 MB chunks, one call at a time, then moves on; PartCompleted
-        /// runs after a file's last chunk and CompletedHandler once at the end.
+        /// runs after a file's last chunk while no chunk has failed, and CompletedHandler once at
+        /// the end.
         /// </summary>
         public void SyncWithServer(List<RecordingInfo> targets, String server_address, Action<String, long, int> ChunkCompleted, Action<String, RecordingInfo> PartCompleted, Action<bool> CompletedHandler)
         {
@@ -315,7 +317,7 @@ namespace VoiceRecorder
                 }
                 else
                 {
-                    if (PartCompleted != null)
+                    if (PartCompleted != null && success)
                     {
                         PartCompleted(file_alias, current_row);
                     }
@@ -367,10 +369,10 @@ namespace VoiceRecorder
                 }
             };
 
-            send();
-
-            // IsBusy is set only after the first send has started.
+            // IsBusy is set before the first send, which clears it when every file is empty.
             this.IsBusy = true;
+
+            send();
         }
 
         public void Complete()

@@ -210,8 +210,8 @@ namespace VoiceRecorder
             {
                 this.list_recordings.Items.Add(file_name);
 
-                // Each recording is deleted only after all its chunks were sent; a failed chunk
-                // only sets a flag in ShareManager, so it is still deleted.
+                // Each recording is deleted only after all its chunks were sent, and PartCompleted
+                // runs only while no chunk has failed.
                 if (App.Profile.DeleteOnSync)
                 {
                     DoDelete(row);

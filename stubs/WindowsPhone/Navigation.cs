@@ -65,6 +65,7 @@ namespace System.Windows.Navigation
             if (old != null)
             {
                 old.NavigatedFrom(args);
+                old.RaiseUnloaded();
                 if (mode == NavigationMode.New) _journal.Push(new KeyValuePair<Uri, Page>(CurrentSource, old));
             }
             page.NavigationService = this;

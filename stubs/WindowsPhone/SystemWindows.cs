@@ -32,7 +32,7 @@ namespace System.Windows
             object old = GetValue(dp);
             (_values ?? (_values = new Dictionary<DependencyProperty, object>()))[dp] = value;
             if (!Equals(old, value) && dp.Metadata != null && dp.Metadata.Callback != null)
-                dp.Metadata.Callback(this, new DependencyPropertyChangedEventArgs());
+                dp.Metadata.Callback(this, new DependencyPropertyChangedEventArgs { NewValue = value });
         }
     }
 
@@ -55,7 +55,7 @@ namespace System.Windows
 
     public delegate void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e);
 
-    public sealed class DependencyPropertyChangedEventArgs : EventArgs { }
+    public sealed class DependencyPropertyChangedEventArgs : EventArgs { public object NewValue { get; internal set; } }
 
     public class RoutedEventArgs : EventArgs { }
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
@@ -204,6 +204,7 @@ namespace System.Windows
         internal ResourceDictionary LocalResources { get { return _resources; } }
 
         public event RoutedEventHandler Loaded;
+        public event RoutedEventHandler Unloaded;
         public event EventHandler LayoutUpdated;
 
         /// <summary>The object of that name in this element's name scope: the XAML names of the nearest root that XAML
@@ -294,6 +295,14 @@ namespace System.Windows
                 foreach (var c in VisualChildren.ToList()) { var fe = c as FrameworkElement; if (fe != null) fe.RaiseLoaded(); }
             }
             finally { _depth--; }
+        }
+
+        /// <summary>Raises Unloaded on this element and its whole subtree (the page is navigated from).</summary>
+        internal void RaiseUnloaded()
+        {
+            IsLoaded = false;
+            var h = Unloaded; if (h != null) h(this, new RoutedEventArgs());
+            foreach (var c in VisualChildren.ToList()) { var fe = c as FrameworkElement; if (fe != null) fe.RaiseUnloaded(); }
         }
     }
 
