@@ -195,8 +195,9 @@ namespace Quadezo.Silverlight.Framework
                             case XmlNodeType.Text:
                                 if (row == null) yield break;
                                 row[column_name] = reader.Value;
-                                offset += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
-                                row_length += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                                var text_length = Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                                offset += text_length;
+                                row_length += text_length;
                                 break;
 
                             case XmlNodeType.EndElement:
@@ -253,8 +254,9 @@ namespace Quadezo.Silverlight.Framework
 
                         case XmlNodeType.Text:
                             row[column_name] = reader.Value;
-                            offset += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
-                            row_length += Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                            var text_length = Encoding.UTF8.GetByteCount(Row.Escape(reader.Value));
+                            offset += text_length;
+                            row_length += text_length;
                             break;
 
                         case XmlNodeType.EndElement:
