@@ -39,7 +39,7 @@ namespace Quadezo.WindowsPhone.Framework
         public NextPrevButton()
         {
             InitializeComponent();
-            grid_nextbutton.MouseEnter += grid_ask_MouseEnter;
+            grid_nextbutton.MouseEnter += grid_nextbutton_MouseEnter;
             grid_nextbutton.MouseLeave += grid_nextbutton_MouseLeave;
             Loaded += NextPrevButton_Loaded;
             // LayoutUpdated fires on every layout pass, so the copying in its handler keeps
@@ -53,7 +53,7 @@ namespace Quadezo.WindowsPhone.Framework
             if(Click != null) Click();
         }
 
-        void grid_ask_MouseEnter(object sender, MouseEventArgs e)
+        void grid_nextbutton_MouseEnter(object sender, MouseEventArgs e)
         {
             Color hover = new Color();
             hover.A = /* Alpha */ 255;

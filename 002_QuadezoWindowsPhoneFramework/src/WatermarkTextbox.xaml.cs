@@ -17,7 +17,7 @@ namespace Quadezo.WindowsPhone.Framework
     {
       InitializeComponent();
       txt_address.TextChanged += new TextChangedEventHandler(txt_address_TextChanged);
-      txt_address.KeyUp += new KeyEventHandler(txt_address_KeyDown);
+      txt_address.KeyUp += new KeyEventHandler(txt_address_KeyUp);
       btn_showoverlay.Click += new RoutedEventHandler(btn_showoverlay_Click);
       btn_ok.Click +=new RoutedEventHandler(btn_ok_Click);
       grid_editarea.Margin = new Thickness(0, 0, 0, 0);
@@ -112,9 +112,9 @@ namespace Quadezo.WindowsPhone.Framework
       }
     }
     /// <summary>
-    /// Hooked to KeyUp despite the name; EnterClickedAction runs once the Enter key is released.
+    /// EnterClickedAction runs once the Enter key is released.
     /// </summary>
-    void txt_address_KeyDown(object sender, KeyEventArgs e)
+    void txt_address_KeyUp(object sender, KeyEventArgs e)
     {
       if (e.Key == Key.Enter)
       {

@@ -39,7 +39,7 @@ namespace VoiceRecorder
             this.ApplicationTitle.Text = App.Info.AppTitle;
 
             this.Loaded += EmailRecording_Loaded;
-            this.li_send.Click += li_send_MouseLeftButtonUp;
+            this.li_send.Click += li_send_Click;
             this.btn_cancel.Click += btn_cancel_Click;
         }
 
@@ -83,7 +83,7 @@ namespace VoiceRecorder
         }
 
 
-        private void li_send_MouseLeftButtonUp()
+        private void li_send_Click()
         {
             try
             {

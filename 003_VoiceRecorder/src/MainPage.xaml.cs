@@ -493,7 +493,7 @@ namespace VoiceRecorder
                  this.txt_recordingcount.Text = "0 Recordings";
              }
         }
-        private void StackPanel_Loaded(object sender, RoutedEventArgs e)
+        private void Grid_Loaded(object sender, RoutedEventArgs e)
         {
             Grid grid = (Grid)sender;
 

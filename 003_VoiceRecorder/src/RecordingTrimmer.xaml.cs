@@ -129,8 +129,8 @@ namespace VoiceRecorder
             _playtimer.Interval = TimeSpan.FromMilliseconds(300);
             btn_append.Click += new Action(btn_append_Click);
             btn_prepend.Click += new Action(btn_prepend_Click);
-            li_trimmemo.Click += new Action(li_trimmemo_MouseLeftButtonUp);
-            li_preview.Click += new Action(li_preview_MouseLeftButtonUp);
+            li_trimmemo.Click += new Action(li_trimmemo_Click);
+            li_preview.Click += new Action(li_preview_Click);
             Loaded += new RoutedEventHandler(RecordingTrimmer_Loaded);
             picker_recordings.SelectionChanged += new SelectionChangedEventHandler(picker_recordings_SelectionChanged);
 
@@ -414,7 +414,7 @@ namespace VoiceRecorder
 
         #region Page Life Cycle
         //Save Button
-        private void li_trimmemo_MouseLeftButtonUp()
+        private void li_trimmemo_Click()
         {
             //Use a backgroundworker so that we can show a progress indicator
             ShowWaitCursor();
@@ -524,7 +524,7 @@ namespace VoiceRecorder
         /// The first tap recomputes the kept span, rebuilds sound_buffer from it and plays it; the
         /// next tap stops playback.
         /// </summary>
-        private void li_preview_MouseLeftButtonUp()
+        private void li_preview_Click()
         {
             if (!_previewing)
             {

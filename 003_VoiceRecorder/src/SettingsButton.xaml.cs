@@ -20,12 +20,12 @@ namespace VoiceRecorder
         public SettingsButton()
         {
             InitializeComponent();
-            this.LayoutRoot.MouseLeftButtonDown += new MouseButtonEventHandler(XamlViewer_MouseLeftButtonDown);
-            this.LayoutRoot.MouseLeftButtonUp += new MouseButtonEventHandler(XamlViewer_MouseLeftButtonUp);
-            this.LayoutRoot.MouseLeave += new MouseEventHandler(XamlViewer_MouseLeave);
+            this.LayoutRoot.MouseLeftButtonDown += new MouseButtonEventHandler(LayoutRoot_MouseLeftButtonDown);
+            this.LayoutRoot.MouseLeftButtonUp += new MouseButtonEventHandler(LayoutRoot_MouseLeftButtonUp);
+            this.LayoutRoot.MouseLeave += new MouseEventHandler(LayoutRoot_MouseLeave);
         }
 
-        void XamlViewer_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        void LayoutRoot_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
             this._isdown = false;
         }
@@ -34,7 +34,7 @@ namespace VoiceRecorder
         /// The flag is not cleared on release, so a later release without a new press can still
         /// raise Click.
         /// </summary>
-        void XamlViewer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        void LayoutRoot_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             if(this._isdown)
             {
@@ -43,7 +43,7 @@ namespace VoiceRecorder
             }
         }
 
-        void XamlViewer_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        void LayoutRoot_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             this._isdown = true;
         }
