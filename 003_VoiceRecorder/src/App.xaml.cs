@@ -272,7 +272,7 @@ namespace VoiceRecorder
                 {
                     // The device id is sent with the email and password as the third login
                     // argument.
-                    var cid = ((byte[])Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceUniqueId"));
+                    var device_id = ((byte[])Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceUniqueId"));
                     var client = new VrV();
 
                     client.LoginCompleted += (_,e) =>
@@ -287,7 +287,7 @@ namespace VoiceRecorder
                     };
                     try
                     {
-                        client.LoginAsync(user.Email, user.Password, cid);
+                        client.LoginAsync(user.Email, user.Password, device_id);
                     }
                     catch (Exception ex)
                     {

@@ -236,7 +236,7 @@ namespace VoiceRecorder
                     // These are the recordings created at or after the current one, newest first.
                     // Taking the last of them picks the one created soonest after the current
                     // recording.
-                    List<RecordingInfo> list = App.Profile.Recordings.Select(item => new { item = item, created = DateTime.Parse(item.CreateDate.ToString()) }).Where(r => r.created >= cd && r.item.ID != current.ID).OrderByDescending(x=>x.created).Select(bg=>bg.item).ToList();
+                    List<RecordingInfo> list = App.Profile.Recordings.Select(item => new { item = item, created = DateTime.Parse(item.CreateDate.ToString()) }).Where(r => r.created >= cd && r.item.ID != current.ID).OrderByDescending(x=>x.created).Select(r => r.item).ToList();
 
                     RecordingInfo next = list.LastOrDefault();
                     if (next != null)
@@ -1154,7 +1154,7 @@ namespace VoiceRecorder
             // This duration must stay in step with BUFFER_DURATION and the block size used when
             // resuming, or resumed and saved lengths will disagree.
             TimeSpan recording_duration = TimeSpan.FromMilliseconds(300 * duration);
-            RecordingInfo backup = new RecordingInfo
+            RecordingInfo recording = new RecordingInfo
             {
                 ID = id,
                 Alias = string.IsNullOrEmpty(this._latest_recording_alias) ? DateTime.Now.ToFormatedString() : this._latest_recording_alias,
@@ -1164,7 +1164,7 @@ namespace VoiceRecorder
                 FileLength = wav.length,
                 CreateDate = DateTime.Now
             };
-            App.Profile.Recordings.Add(backup);
+            App.Profile.Recordings.Add(recording);
             App.Profile.Save();
         }
         #endregion

@@ -45,9 +45,9 @@ namespace VoiceRecorder
             filterItems = filterItems.Where(a => (string)a.type == "custom");
             // The matches are copied into a list first so that removing them does not change Items
             // while it is still being enumerated.
-            var fistItems = filterItems.Select(a => a.item as ListBoxItem).ToList();
+            var custom_items = filterItems.Select(a => a.item as ListBoxItem).ToList();
 
-            foreach(ListBoxItem x in fistItems)
+            foreach(ListBoxItem x in custom_items)
                this.list_comonaliases.Items.Remove(x);
 
             ListBoxItem _newItem;

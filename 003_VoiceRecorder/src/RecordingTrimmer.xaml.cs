@@ -212,12 +212,11 @@ namespace VoiceRecorder
                 outw.Close();
 
                 //Calculate the time
-                int sampleDurationMS = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
-                // The value named sampleDurationMS is bytes per microphone buffer, so this gives a
-                // block count: 192000 bytes at 9600 bytes per block is 20 blocks, and 20 × 300
-                // gives 6000 ms.
-                var duration_ms = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sampleDurationMS;
-                var tempspan = TimeSpan.FromMilliseconds(300 * duration_ms);
+                int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
+                // sample_size is bytes per microphone buffer, so this gives a block count: 192000
+                // bytes at 9600 bytes per block is 20 blocks, and 20 × 300 gives 6000 ms.
+                var no_of_blocks = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sample_size;
+                var duration = TimeSpan.FromMilliseconds(300 * no_of_blocks);
 
                 ///only create a new one when we finish writing the current file                    
                 RecordingInfo ri = new RecordingInfo();
@@ -225,7 +224,7 @@ namespace VoiceRecorder
                 ri.Alias = DateTime.Now.ToShortTimeString();
                 ri.Description = DateTime.Now.ToShortDateString();
                 ri.Location = waveoutfile;
-                ri.Duration = tempspan;
+                ri.Duration = duration;
                 ri.FileLength = sound_buffer.Length + existing_buffer.Length;
                 ri.CreateDate = DateTime.Now;
                 // The entry is added only after both files are written, so it is listed only once
@@ -309,9 +308,9 @@ namespace VoiceRecorder
                 outw.Close();
 
                 //Calculate the time
-                int sampleDurationMS = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
-                var duration_ms = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sampleDurationMS;
-                var tempspan = TimeSpan.FromMilliseconds(300 * duration_ms);
+                int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
+                var no_of_blocks = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sample_size;
+                var duration = TimeSpan.FromMilliseconds(300 * no_of_blocks);
 
                 ///only create a new one when we finish writing the current file                    
                 RecordingInfo ri = new RecordingInfo();
@@ -319,7 +318,7 @@ namespace VoiceRecorder
                 ri.Alias = DateTime.Now.ToShortTimeString();
                 ri.Description = DateTime.Now.ToShortDateString();
                 ri.Location = waveoutfile;
-                ri.Duration = tempspan;
+                ri.Duration = duration;
                 ri.FileLength = sound_buffer.Length + existing_buffer.Length;
                 ri.CreateDate = DateTime.Now;
                 App.Profile.Recordings.Add(ri);
@@ -426,23 +425,23 @@ namespace VoiceRecorder
 
                 if (sound_buffer != null)
                 {
-                    int sampleDurationMS = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
+                    int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
 
                     var file_length = long.Parse(_current_row.FileLength.ToString());
                     // FileLength divided by the bytes per microphone buffer gives a block count:
                     // 96000 bytes at 9600 per block is 10 blocks.
-                    var no_of_bytes_covered = file_length / sampleDurationMS;
-                    // With _trim_percentage 0.2 and _trim_percentageleft 0.1 the offsets are 2 and
-                    // 1 blocks, leaving 7 blocks, stored as 7 × 300 = 2100 ms.
-                    var offset_left = (long)(no_of_bytes_covered * _trim_percentage);
+                    var no_of_blocks = file_length / sample_size;
+                    // With _trim_percentage 0.2 and _trim_percentageleft 0.1 trim_end and
+                    // trim_start are 2 and 1 blocks, leaving 7 blocks, stored as 7 × 300 = 2100 ms.
+                    var trim_end = (long)(no_of_blocks * _trim_percentage);
                     
 
-                    var offset_right = (long)(no_of_bytes_covered * _trim_percentageleft);
+                    var trim_start = (long)(no_of_blocks * _trim_percentageleft);
 
                     
 
-                    var duration_ms = (long)(no_of_bytes_covered - offset_left - offset_right);
-                    var tempspan = TimeSpan.FromMilliseconds(300 * duration_ms);
+                    var kept_blocks = (long)(no_of_blocks - trim_end - trim_start);
+                    var duration = TimeSpan.FromMilliseconds(300 * kept_blocks);
 
                     var guid = Guid.NewGuid();
                     var waveoutfile = guid.ToString() + ".wav";
@@ -472,7 +471,7 @@ namespace VoiceRecorder
                     ri.Alias = DateTime.Now.ToShortTimeString();
                     ri.Description = DateTime.Now.ToShortDateString();
                     ri.Location = waveoutfile;
-                    ri.Duration = tempspan;
+                    ri.Duration = duration;
                     // FileLength is the byte count later divided into blocks when this memo is
                     // itself trimmed.
                     ri.FileLength = sound_buffer.Length;

@@ -180,9 +180,9 @@ namespace VoiceRecorder
 
                     var proxy = new VoiceRecorder.SyncServer.SyncServerClient(basic_http_binding, new EndpointAddress(server_address));
                     proxy.TestCompleted +=
-                        (ii, ff) =>
+                        (s, e) =>
                         {
-                            PostTestAction(ff.Error == null);
+                            PostTestAction(e.Error == null);
                         };
                     proxy.TestAsync();
                 }

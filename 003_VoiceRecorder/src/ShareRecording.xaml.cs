@@ -295,15 +295,15 @@ namespace VoiceRecorder
             }
             try
             {
-                String _peak_file_path = item.ID + ".raw";
-                String mp3_path = item.Location;
+                String raw_path = item.ID + ".raw";
+                String wav_path = item.Location;
                 IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
                 // DeleteFile is called without an existence check; if it throws, the profile entry
                 // is kept.
-                storage.DeleteFile(mp3_path);
-                if (storage.FileExists(_peak_file_path))
+                storage.DeleteFile(wav_path);
+                if (storage.FileExists(raw_path))
                 {
-                    storage.DeleteFile(_peak_file_path);
+                    storage.DeleteFile(raw_path);
                 }
                 App.Profile.Recordings.Remove(item);
                 App.Profile.Save();
