@@ -56,7 +56,6 @@ namespace Quadezo.WindowsPhone.Framework
             // both ends; for example, 300 bytes of XML in a 512-byte buffer decode to 300
             // characters plus 212 NULs, and only the 300 remain.
             string t = xml.Trim(new char[1]);
-            var bytes = Encoding.UTF8.GetBytes(t);
             // The second Trim removes ordinary whitespace left at either end.
             return t.Trim();
         }

@@ -133,7 +133,7 @@ namespace Quadezo.WindowsPhone.Framework
       }
       set
       {
-        SetValue(SmoothScrollingList.ItemsSourceProperty, (IEnumerable)value);
+        SetValue(SmoothScrollingList.ItemsSourceProperty, value);
       }
     }
 

@@ -13,8 +13,6 @@ using System.ServiceModel;
 using System.Windows;
 using System.Windows.Navigation;
 using System.Windows.Resources;
-using Voc = Quadezo.Silverlight;
-using VrV = VoiceRecorder.Norlalio.VRServiceSoapClient;
 
 namespace VoiceRecorder
 {
@@ -33,7 +31,7 @@ namespace VoiceRecorder
             if(!_getting_ad)
             {
                 _getting_ad = true;
-                var client = new VrV();
+                var client = new Norlalio.VRServiceSoapClient();
                 // Completed gets the result, data, type and ad id in that order. Failed takes no
                 // details about the error.
                 client.GetNextAdCompleted +=(object _,Norlalio.GetNextAdCompletedEventArgs e) =>
@@ -240,7 +238,7 @@ namespace VoiceRecorder
                 // Phone-specific initialization
                 InitializePhoneApplication();
 
-                ((PhoneApplicationFrame)RootFrame).Navigating += RootFrame_Navigating;
+                RootFrame.Navigating += RootFrame_Navigating;
 
                 // This must run after Profile is loaded, because the converted recordings are
                 // added to Profile.Recordings.
@@ -273,7 +271,7 @@ namespace VoiceRecorder
                     // The device id is sent with the email and password as the third login
                     // argument.
                     var device_id = ((byte[])Microsoft.Phone.Info.DeviceExtendedProperties.GetValue("DeviceUniqueId"));
-                    var client = new VrV();
+                    var client = new Norlalio.VRServiceSoapClient();
 
                     client.LoginCompleted += (_,e) =>
                     {                       
@@ -282,8 +280,6 @@ namespace VoiceRecorder
                         {                           
                             return;
                         }
-
-                        var m = e.Result;
                     };
                     try
                     {
@@ -333,8 +329,7 @@ namespace VoiceRecorder
                         // already-saved rows have been removed.
                         Profile.Recordings.Add(recording);
                         Profile.Save();
-                        Database.Row recor = sf as Database.Row;
-                        DAL.Tables["SoundFiles"].Delete(recor); 
+                        DAL.Tables["SoundFiles"].Delete(sf);
 
                     }
                     catch (Exception ex)

@@ -94,10 +94,9 @@ namespace VoiceRecorder
                     return;
                 }
 
-                // Duration is parsed as a TimeSpan from its string form; e.g. "00:15:30" is 15.5
-                // minutes and is refused, while exactly 15:00 is allowed.
-                TimeSpan _dur = TimeSpan.Parse(this._current_row.Duration.ToString());
-                if (_dur.TotalMinutes > 15)
+                // A duration of 00:15:30 is 15.5 minutes and is refused, while exactly 15:00 is
+                // allowed.
+                if (this._current_row.Duration.TotalMinutes > 15)
                 {
                     MessageBox.Show("Recordings of this length (> 15 minutes) cannot be sent over email using the current version Pocket Recorder. ");
                     return;
@@ -149,7 +148,7 @@ namespace VoiceRecorder
             }
             catch (Exception ex)
             {
-                // Errors thrown while starting the upload, such as an unparsable duration, end up
+                // Errors thrown while starting the upload, such as a missing recording, end up
                 // here; errors inside the callbacks do not.
                 MessageBox.Show("Could not send recording, please try again later: " + ex.Message);
             }

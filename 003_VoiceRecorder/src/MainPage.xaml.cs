@@ -787,7 +787,7 @@ namespace VoiceRecorder
                 this._raw_file_buffer = iso.OpenFile(TEMP_BUFFER_NAME, FileMode.Append);
 
                 long stream_length = this._raw_file_buffer.Length;
-                int block_width = (int)Microphone.Default.GetSampleSizeInBytes(Microphone.Default.BufferDuration);
+                int block_width = Microphone.Default.GetSampleSizeInBytes(Microphone.Default.BufferDuration);
                 // A resumed session recovers the elapsed time from the file size. Each full buffer
                 // block is one BUFFER_DURATION period, so 10 blocks give 3000 ms.
                 long duration = stream_length / block_width;
@@ -1126,12 +1126,12 @@ namespace VoiceRecorder
             string wav_path = id + ".wav";
 
             WaveIO wav = new WaveIO();
-            wav.channels = (short)1;
-            wav.BitsPerSample = (short)16;
+            wav.channels = 1;
+            wav.BitsPerSample = 16;
             wav.samplerate = 16000;
             // The header length is set to the data length plus 32, so for 96000 bytes of samples
             // it is 96032.
-            wav.length = (int)(file_length + 32d);
+            wav.length = file_length + 32;
             wav.DataLength = file_length;
 
             wav.WaveHeaderOUT(wav_path);

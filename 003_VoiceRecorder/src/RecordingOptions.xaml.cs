@@ -42,7 +42,7 @@ namespace VoiceRecorder
             // Removing every item tagged "custom" before re-adding keeps the list from growing
             // duplicates, because LoadRow, and so this method, runs from the constructor,
             // OnNavigatedTo and several Loaded handlers.
-            filterItems = filterItems.Where(a => (string)a.type == "custom");
+            filterItems = filterItems.Where(a => a.type == "custom");
             // The matches are copied into a list first so that removing them does not change Items
             // while it is still being enumerated.
             var custom_items = filterItems.Select(a => a.item as ListBoxItem).ToList();
@@ -142,12 +142,9 @@ namespace VoiceRecorder
         {
             if (_current_row == null)
                 return;
-            // The duration is turned into its string form and parsed back, so its ToString must
-            // give text that TimeSpan.Parse accepts.
-            TimeSpan _m = TimeSpan.Parse(_current_row.Duration.ToString());
 
             // The limit is strict: a recording of exactly 15 minutes can still be trimmed.
-            if (_m.TotalMinutes > 15)
+            if (_current_row.Duration.TotalMinutes > 15)
             {
                 MessageBox.Show("Recordings of this length (> 15 minutes) cannot be edited using the current version " + App.Info.AppTitle + " . You can sync this file to your computer (Requires SyncServer) and edit there.");
                 return;

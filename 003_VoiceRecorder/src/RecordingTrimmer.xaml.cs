@@ -118,7 +118,7 @@ namespace VoiceRecorder
                 }
                 else
                 {
-                    var right = ((Thickness)rect_playcursor.Margin);
+                    var right = rect_playcursor.Margin;
                     right.Right -= _cursor_move_distance;
                     rect_playcursor.Margin = right;
 
@@ -154,10 +154,8 @@ namespace VoiceRecorder
             var selected_item = (RecordingInfo)picker_appendtarget.SelectedItem;
             var append = (from i in App.Profile.Recordings where i.ID == selected_item.ID select i).FirstOrDefault();
 
-            // Duration is round-tripped through its string form into a TimeSpan; a memo of 15
-            // minutes and half a second has TotalMinutes just over 15 and is refused.
-            var d = TimeSpan.Parse(append.Duration.ToString());
-            if (d.TotalMinutes > 15)
+            // A memo of 15 minutes and half a second has TotalMinutes just over 15 and is refused.
+            if (append.Duration.TotalMinutes > 15)
             {
                 MessageBox.Show("The recording you want to prepend is too long.  Recordings of this length (> 15 minutes) cannot be edited using the current version " +
                     App.Info.AppTitle + ". You can sync this file to your computer (Requires SyncServer) and edit there.");
@@ -264,8 +262,7 @@ namespace VoiceRecorder
             var selected_item = (RecordingInfo)picker_appendtarget.SelectedItem;
             var append = (from i in App.Profile.Recordings where i.ID == selected_item.ID select i).FirstOrDefault();
             //Limit the duration to prevent crashes
-            var d = TimeSpan.Parse(append.Duration.ToString());
-            if (d.TotalMinutes > 15)
+            if (append.Duration.TotalMinutes > 15)
             {
                 MessageBox.Show("The recording you want to append is too long.  Recordings of this length (> 15 minutes) cannot be edited using the current version " +
                     App.Info.AppTitle + ". You can sync this file to your computer (Requires SyncServer) and edit there.");
@@ -427,7 +424,7 @@ namespace VoiceRecorder
                 {
                     int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
 
-                    var file_length = long.Parse(_current_row.FileLength.ToString());
+                    long file_length = _current_row.FileLength;
                     // FileLength divided by the bytes per microphone buffer gives a block count:
                     // 96000 bytes at 9600 per block is 10 blocks.
                     var no_of_blocks = file_length / sample_size;
@@ -577,9 +574,8 @@ namespace VoiceRecorder
             {
                 var selected_item = (RecordingInfo)picker_recordings.SelectedItem;
                 var some_item = (from item in App.Profile.Recordings where item.ID == selected_item.ID select item).FirstOrDefault();
-                var d = TimeSpan.Parse(some_item.Duration.ToString());
                 // A memo over 15 minutes is refused and the previous memo stays current.
-                if (d.TotalMinutes > 15)
+                if (some_item.Duration.TotalMinutes > 15)
                 {
                     MessageBox.Show("You have items in your library that are too long.  Recordings of this length (> 15 minutes) cannot be edited using the current version " +
                         App.Info.AppTitle + ". You can sync this file to your computer (Requires SyncServer) and edit there.");
@@ -734,7 +730,7 @@ namespace VoiceRecorder
         {
             // Works in whole microphone blocks, so each slice starts and ends on a block boundary.
             int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
-            var file_length = long.Parse(_current_row.FileLength.ToString());
+            long file_length = _current_row.FileLength;
             var no_of_blocks = file_length / sample_size;
             // _trim_percentage cuts from the end and _trim_percentageleft from the start, and both
             // round down to whole blocks.
