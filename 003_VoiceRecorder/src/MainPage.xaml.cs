@@ -1153,7 +1153,7 @@ namespace VoiceRecorder
             long duration = file_length / 9600;
             // This duration must stay in step with BUFFER_DURATION and the block size used when
             // resuming, or resumed and saved lengths will disagree.
-            TimeSpan recording_duration = TimeSpan.FromMilliseconds(300 * duration);
+            TimeSpan recording_duration = TimeSpan.FromMilliseconds(BUFFER_DURATION * duration);
             RecordingInfo recording = new RecordingInfo
             {
                 ID = id,

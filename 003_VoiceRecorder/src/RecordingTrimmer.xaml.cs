@@ -126,7 +126,7 @@ namespace VoiceRecorder
             });
             // The interval matches the 300 ms per block that the duration sums assume, so the
             // cursor keeps the same pace as those durations.
-            _playtimer.Interval = TimeSpan.FromMilliseconds(300);
+            _playtimer.Interval = TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION);
             btn_append.Click += new Action(btn_append_Click);
             btn_prepend.Click += new Action(btn_prepend_Click);
             li_trimmemo.Click += new Action(li_trimmemo_Click);
@@ -214,7 +214,7 @@ namespace VoiceRecorder
                 // sample_size is bytes per microphone buffer, so this gives a block count: 192000
                 // bytes at 9600 bytes per block is 20 blocks, and 20 × 300 gives 6000 ms.
                 var no_of_blocks = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sample_size;
-                var duration = TimeSpan.FromMilliseconds(300 * no_of_blocks);
+                var duration = TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION * no_of_blocks);
 
                 ///only create a new one when we finish writing the current file                    
                 RecordingInfo ri = new RecordingInfo();
@@ -307,7 +307,7 @@ namespace VoiceRecorder
                 //Calculate the time
                 int sample_size = Microsoft.Xna.Framework.Audio.Microphone.Default.GetSampleSizeInBytes(Microsoft.Xna.Framework.Audio.Microphone.Default.BufferDuration);
                 var no_of_blocks = (long)(sound_buffer.Length + existing_buffer.Length) / (long)sample_size;
-                var duration = TimeSpan.FromMilliseconds(300 * no_of_blocks);
+                var duration = TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION * no_of_blocks);
 
                 ///only create a new one when we finish writing the current file                    
                 RecordingInfo ri = new RecordingInfo();
@@ -438,7 +438,7 @@ namespace VoiceRecorder
                     
 
                     var kept_blocks = (long)(no_of_blocks - trim_end - trim_start);
-                    var duration = TimeSpan.FromMilliseconds(300 * kept_blocks);
+                    var duration = TimeSpan.FromMilliseconds(MainPage.BUFFER_DURATION * kept_blocks);
 
                     var guid = Guid.NewGuid();
                     var waveoutfile = guid.ToString() + ".wav";

@@ -175,7 +175,7 @@ namespace VoiceRecorder
                     // Raised limits let large replies through; the five-minute send timeout allows
                     // for slow uploads.
                     basic_http_binding.MaxBufferSize = int.MaxValue;
-                    basic_http_binding.MaxReceivedMessageSize = 2147483647;
+                    basic_http_binding.MaxReceivedMessageSize = int.MaxValue;
                     basic_http_binding.SendTimeout = TimeSpan.FromMinutes(5);
 
                     var proxy = new VoiceRecorder.SyncServer.SyncServerClient(basic_http_binding, new EndpointAddress(server_address));
@@ -216,7 +216,7 @@ namespace VoiceRecorder
 
             var basic_http_binding = new BasicHttpBinding();
             basic_http_binding.MaxBufferSize = int.MaxValue;
-            basic_http_binding.MaxReceivedMessageSize = 2147483647;
+            basic_http_binding.MaxReceivedMessageSize = int.MaxValue;
             basic_http_binding.SendTimeout = TimeSpan.FromMinutes(5);
 
             var proxy = new VoiceRecorder.SyncServer.SyncServerClient(basic_http_binding, new EndpointAddress(server_address));
@@ -262,7 +262,7 @@ namespace VoiceRecorder
                 return;
             }
             RecordingInfo current_row = rows.Dequeue();
-            var sync = new VoiceRecorder.SyncServer.SyncServerClient(new BasicHttpBinding { MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = 2147483647, SendTimeout = TimeSpan.FromMinutes(5) }, new EndpointAddress(server_address));
+            var sync = new VoiceRecorder.SyncServer.SyncServerClient(new BasicHttpBinding { MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = int.MaxValue, SendTimeout = TimeSpan.FromMinutes(5) }, new EndpointAddress(server_address));
 
             // A failed chunk only clears this flag; the remaining chunks and files are still sent,
             // and CompletedHandler receives false at the end.
