@@ -20,7 +20,7 @@ namespace Quadezo.WindowsPhone.Framework
             InitializeComponent();
 
 
-            //  UriImageSource
+            // The default image, loaded from a URI
             _default_image = new BitmapImage(new Uri("/media/images/mic1.png", UriKind.RelativeOrAbsolute));
 
             Loaded += (a, b) =>

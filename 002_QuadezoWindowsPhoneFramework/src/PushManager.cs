@@ -27,7 +27,7 @@ namespace Quadezo.WindowsPhone.Framework
 
         private HttpNotificationChannel Channel { get; set; }
 
-        // Channel 
+        // Channel name
         public string ChannelName { get; private set; }
 
         public PushManager(string channel_name)
@@ -35,7 +35,7 @@ namespace Quadezo.WindowsPhone.Framework
             ChannelName = channel_name;
         }
 
-        // Channel 
+        // Find or open the Channel
         public void Start()
         {
             // Find reuses a channel that already exists under this name, so a restarted app keeps
@@ -53,7 +53,7 @@ namespace Quadezo.WindowsPhone.Framework
                 Channel.HttpNotificationReceived += Channel_HttpNotificationReceived;
                 Channel.ShellToastNotificationReceived += Channel_ShellToastNotificationReceived;
 
-                //  Channel
+                // Open the Channel
                 try
                 {
                     Channel.Open();
@@ -76,7 +76,7 @@ namespace Quadezo.WindowsPhone.Framework
                 Channel.ShellToastNotificationReceived += Channel_ShellToastNotificationReceived;
             }
 
-            //     Channel Uri (URL),
+            // Bind once the Channel Uri (URL) is known
             if (Channel.ChannelUri != null)
                 BindChannel(true);
             else
@@ -94,13 +94,13 @@ namespace Quadezo.WindowsPhone.Framework
         /// </summary>
         private void BindChannel(bool is_update = false)
         {
-            //     ShellToast,      ;
+            // Bind to ShellToast, unless already bound
             if (!Channel.IsShellToastBound) Channel.BindToShellToast();
 
-            //  ShellTile,        toast;
+            // Bind to ShellTile, as with the toast
             if (!Channel.IsShellTileBound) Channel.BindToShellTile();
 
-            //  URL     
+            // Hand the URL to subscribers
             if (ChannelURLAcquired != null)
                 ChannelURLAcquired(Channel.ChannelUri, is_update);
         }
@@ -130,10 +130,10 @@ namespace Quadezo.WindowsPhone.Framework
                 ChannelError(e.Message);
         }
 
-        //    URL
+        // A new URL
         void Channel_ChannelUriUpdated(object sender, NotificationChannelUriEventArgs e)
         {
-            // ...            ChannelURLAcquired
+            // Bind the channel and raise ChannelURLAcquired
             BindChannel();
         }
     }

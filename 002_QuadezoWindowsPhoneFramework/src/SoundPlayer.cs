@@ -50,7 +50,7 @@ namespace Quadezo.WindowsPhone.Framework
             // BufferDuration
             BufferDuration = buffer_duration;
 
-            // SampleSize -   
+            // SampleSize: bytes in one buffer duration
             SampleSize = Microphone.Default.GetSampleSizeInBytes(BufferDuration);
 
             PlayState = PlayStateEnum.Stopped;
@@ -120,14 +120,14 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 _file_playing = true;
 
-                // FileStream  
+                // Open the FileStream
                 _file = IsolatedStorageFile.GetUserStoreForApplication().
                     OpenFile(this.FileName, FileMode.Open);
 
                 _chunks = _file.ChunkFile(SampleSize * 2);
 
                 _total_played = 0;
-                // FileStream          
+                // Skip the FileStream ahead to PlayIndex
                 foreach (var i in Enumerable.Range(0, PlayIndex))
                 {
                     _chunks.MoveNext();
@@ -167,7 +167,7 @@ namespace Quadezo.WindowsPhone.Framework
                                 // a restart after Stop seek by.
                                 PlayIndex += 1;
 
-                                //  progressbar
+                                // Report progress, e.g. for a progressbar
                                 if (Elapsed != null)
                                     Elapsed(_file.Length, _total_played);
                             }
@@ -206,7 +206,7 @@ namespace Quadezo.WindowsPhone.Framework
 
             _paused = false;
 
-            // SoundEffectInstance 
+            // Stop the SoundEffectInstance
             if (_sound_effect_instance != null)
                 _sound_effect_instance.Stop();
             _sound_effect_instance = null;
@@ -219,10 +219,10 @@ namespace Quadezo.WindowsPhone.Framework
         {
             PlayState = PlayStateEnum.Paused;
 
-            // SoundEffectInstance       pause
+            // Only a SoundEffectInstance that has started can pause
             if (_sound_effect_instance != null)
             {
-                //  DispatcherTimer
+                // Stop the DispatcherTimer
                 _timer.Stop();
 
                 // _file_playing is cleared, but Play takes the _paused branch first and does not

@@ -31,14 +31,14 @@ namespace Quadezo.WindowsPhone.Framework
         byte[] _buffer;
         static DispatcherTimer _framework_update_timer;
 
-        // FrameworkDispatcher.Update       
+        // Sets up the microphone and the timer that pumps FrameworkDispatcher.Update
         public SoundRecorder(int buffer_duration)
         {
             // Taken as milliseconds; the microphone accepts only 100 to 1000 ms in steps of 10,
             // and other values throw.
             BufferDuration = buffer_duration;
 
-            // _buffer -      
+            // _buffer holds one buffer duration of samples
             _buffer = new byte[Microphone.Default.GetSampleSizeInBytes(TimeSpan.FromMilliseconds(BufferDuration))];
 
             // sample size
@@ -55,7 +55,7 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 _isupdating = true;
 
-                // Update  -  
+                // Timer that pumps FrameworkDispatcher.Update
                 _framework_update_timer = new DispatcherTimer();
 
                 _framework_update_timer.Tick += (a, b) =>
@@ -77,7 +77,7 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 lock (this)
                 {
-                    // GetData    
+                    // GetData fills the buffer
                     Microphone.Default.GetData(_buffer);
 
                     if (BufferReady != null)
@@ -89,7 +89,7 @@ namespace Quadezo.WindowsPhone.Framework
 
         public void Start()
         {
-            // Update  
+            // Update once before starting
             FrameworkDispatcher.Update();
 
             // Stop unhooks the microphone, so it is hooked again here, once.
@@ -99,7 +99,7 @@ namespace Quadezo.WindowsPhone.Framework
             // FrameworkDispatcher
             _framework_update_timer.Start();
 
-            //  Microphone
+            // Start the Microphone
             Microphone.Default.Start();
 
             IsRecording = true;
@@ -107,7 +107,7 @@ namespace Quadezo.WindowsPhone.Framework
 
         public void Stop()
         {
-            //  Microphone
+            // Stop the Microphone
             Microphone.Default.Stop();
             IsRecording = false;
             Microphone.Default.BufferReady -= Default_BufferReady;

@@ -68,7 +68,7 @@ namespace Quadezo.WindowsPhone.Framework
       // Root is not set
       if (_root == null)
       {
-        // View startup page is root    
+        // The page's LayoutRoot grid is the root
         _root = this.FindAcenstor((parent) =>
         {
           if (parent.Name == "LayoutRoot")

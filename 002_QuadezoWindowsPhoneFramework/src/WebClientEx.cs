@@ -37,7 +37,7 @@ namespace Quadezo.WindowsPhone.Framework
         /// </summary>
         protected override WebRequest  GetWebRequest(Uri address)
         {
-            // ...  HttpWebRequest
+            // The request as an HttpWebRequest
             HttpWebRequest req = base.GetWebRequest(address) as HttpWebRequest;
 
             // A null ContentType is assigned as is on every request.

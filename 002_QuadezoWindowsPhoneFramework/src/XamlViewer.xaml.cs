@@ -84,7 +84,7 @@ namespace Quadezo.WindowsPhone.Framework
             {
                 try
                 {
-                    // ...    xaml
+                    // Parse the xaml
                     _element = XamlReader.Load(_xaml) as UserControl;
 
                     if (_element != null)
@@ -99,7 +99,7 @@ namespace Quadezo.WindowsPhone.Framework
 
                             control_waitcursor.Stop(false);
 
-                            // ...     loaded_animation
+                            // Start its loaded_animation, if it has one
                             Storyboard loaded_animation = _element.Resources["loaded_animation"] as Storyboard;
 
                             if (loaded_animation != null)
