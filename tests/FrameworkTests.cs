@@ -27,7 +27,7 @@ namespace Tests
         public override void OnLoad() { Name = "first"; }
     }
 
-    /// <summary>Issue 10: the framework libraries' own calls, by job (the Database's are in DatabaseTests).</summary>
+    /// <summary>The framework libraries' own calls (the Database's are in DatabaseTests).</summary>
     public class FrameworkTests
     {
         static void Press(UIElement e) { e.RaiseMouseLeftButtonDown(new MouseButtonEventArgs(new Point())); e.RaiseMouseLeftButtonUp(new MouseButtonEventArgs(new Point())); }

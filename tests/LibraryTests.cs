@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 6: the recordings list and filter, details and next, delete, clear library, playback, more options.</summary>
+    /// <summary>The recordings list and filter, details and next, delete, clear library, playback, more options.</summary>
     public class LibraryTests
     {
         static readonly string[] Aliases = { "Alpha memo", "beta memo", "Zulu memo" };

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Recording options, custom alias, pin, trim with preview, append and prepend (issue 7).</summary>
+    /// <summary>Recording options, custom alias, pin, trim with preview, append and prepend.</summary>
     public class OptionsTests
     {
         const int Block = 9600;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5: record, pause and resume, dim lights, the trial limit (MainPage).</summary>
+    /// <summary>Record, pause and resume, dim lights, the trial limit (MainPage).</summary>
     public class RecordTests : IDisposable
     {
         const int Block = 9600;
