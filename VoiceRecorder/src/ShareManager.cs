@@ -165,7 +165,7 @@ namespace VoiceRecorder
                     {
                         new Uri(server_address);
                     }
-                    catch (Exception e4)
+                    catch (Exception ex)
                     {
                         PostTestAction(false);
                         return;
@@ -186,7 +186,7 @@ namespace VoiceRecorder
                         };
                     proxy.TestAsync();
                 }
-                catch (Exception e3)
+                catch (Exception ex)
                 {
                     PostTestAction(false);
                 }
